@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty marker component.
+/// </summary>
+public class FurniClickable : MonoBehaviour
+{
+
+
+}
