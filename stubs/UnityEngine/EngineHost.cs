@@ -1,6 +1,7 @@
 // Stand-in for the 3D engine (not the engine itself): the side the host program and the tests
 // use. It is not part of the engine's interface that the scripts call.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -59,6 +60,20 @@ namespace UnityEngine
         /// end of this frame's input.
         /// </summary>
         public static void Step() => Loop.Step();
+
+        /// <summary>The live objects that are active in the hierarchy, each parent before its children.</summary>
+        public static List<GameObject> ActiveObjects()
+        {
+            var found = new List<GameObject>();
+            void Walk(GameObject g)
+            {
+                if (g.destroyed || !g.active) return;
+                found.Add(g);
+                foreach (var child in g.transform.children) Walk(child.gameObject);
+            }
+            foreach (var g in Loop.live) if (g.transform.parentT == null) Walk(g);
+            return found;
+        }
 
         /// <summary>Sends OnApplicationQuit to the behaviours of every active object.</summary>
         public static void Quit()

@@ -63,7 +63,11 @@ namespace WebServer
             new Thread(Serve) { IsBackground = true, Name = "WebServices" }.Start();
         }
 
-        public void Stop() => listener.Close();
+        public void Stop()
+        {
+            listener.Stop(); // no longer listening before the serving thread sees its wait end
+            listener.Close();
+        }
 
         // Requests are answered one at a time on this thread, which alone touches the state.
         void Serve()
