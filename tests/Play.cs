@@ -64,4 +64,15 @@ public static class Play
         Host.Click("uiButtonLogin");
         Until(() => Host.Scene == "SceneCity" && Host.Show().Contains("guiCashValueText"));
     }
+
+    /// <summary>From the city, opens the pub's room selector, enters room 1 and waits for the player's avatar.</summary>
+    public static MngrLocation EnterRoom()
+    {
+        Host.Tap("Collider_Pub");
+        Host.Click("guiButtonRoom1");
+        Until(() => Host.Scene == "SceneLocation" && GameObject.Find("MAIN_GAME") != null);
+        var location = GameObject.Find("MAIN_GAME").GetComponent<MngrLocation>();
+        Until(() => location.myAvatar != null);
+        return location;
+    }
 }
