@@ -115,13 +115,7 @@ public static partial class Host
     public static void BuildLocation()
     {
         var room = new GameObject("ROOM");
-        room.AddComponent<BuildLocalPub>().prHomePole = EngineHost.Prefab("prHomePole", g =>
-        {
-            g.AddComponent<HomePoleClass>();
-            g.AddComponent<NavMeshObstacle>();
-            Box(g.transform, null, 11, Vector3.zero, new Vector3(1, 0.1f, 1));
-            Child(g.transform, "myName").AddComponent<TextMesh>();
-        });
+        room.AddComponent<BuildLocalPub>().prHomePole = PolePrefab();
 
         // The camera looks down at 45 degrees on the middle of the room from its rig.
         var horizontal = new GameObject("GameCamRig_Horiz");
@@ -158,6 +152,15 @@ public static partial class Host
         }, typeof(MngrLocationUI), typeof(FriendsManager), typeof(TextBubbleManager), typeof(MngrLocation));
         main.GetComponent<MngrLocationUI>().chatInputField.gameObject.AddComponent<ChatInputFieldSelect>().MngrLocationClass = main.GetComponent<MngrLocation>();
     }
+
+    /// <summary>The room builders' grid tile: HomePoleClass, a NavMeshObstacle, a box collider on layer 11 and a myName TextMesh.</summary>
+    public static GameObject PolePrefab() => EngineHost.Prefab("prHomePole", g =>
+    {
+        g.AddComponent<HomePoleClass>();
+        g.AddComponent<NavMeshObstacle>();
+        Box(g.transform, null, 11, Vector3.zero, new Vector3(1, 0.1f, 1));
+        Child(g.transform, "myName").AddComponent<TextMesh>();
+    });
 
     /// <summary>
     /// A scene object with the scripts, in order: prepare sets their prefabs, FriendsManager gets its row
