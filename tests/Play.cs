@@ -18,7 +18,7 @@ public static class Play
     {
         Host.Stop();
         EngineHost.Reset();
-        EngineHost.PlayerPrefsFile = Path.Combine(Path.GetTempPath(), "tests.prefs");
+        EngineHost.PlayerPrefsFile = Path.Combine(Path.GetTempPath(), "tests-" + Environment.ProcessId + ".prefs");
         if (!keepPrefs) File.Delete(EngineHost.PlayerPrefsFile);
         Host.Start();
         Host.Register();
