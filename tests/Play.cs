@@ -36,10 +36,10 @@ public static class Play
         }
     }
 
-    /// <summary>Posts a request to the web stand-in and returns its answer.</summary>
-    public static string Web(string service, Dictionary<string, string> form)
+    /// <summary>Posts a request to the web stand-in, with the session (if any) in the query as the game sends it, and returns its answer.</summary>
+    public static string Web(string service, Dictionary<string, string> form, string session = null)
     {
-        var answer = http.PostAsync(EngineHost.WebUrl + "/acon/" + service + ".php", new FormUrlEncodedContent(form)).Result;
+        var answer = http.PostAsync(EngineHost.WebUrl + "/acon/" + service + ".php" + (session == null ? "" : "?I=" + session), new FormUrlEncodedContent(form)).Result;
         return answer.Content.ReadAsStringAsync().Result;
     }
 
@@ -54,6 +54,13 @@ public static class Play
     /// <summary>Signs in through the sign-in screen and waits for the city.</summary>
     public static void SignIn(string name, string password)
     {
+        Login(name, password);
+        Until(() => Host.Scene == "SceneCity" && Host.Show().Contains("guiCashValueText"));
+    }
+
+    /// <summary>Once the game server's address is in, fills in the sign-in panel and clicks its sign-in button.</summary>
+    public static void Login(string name, string password)
+    {
         // A sign-in clicked before the game server's address is in is dropped, as the script is written.
         var login = GameObject.Find("SFSLogin").GetComponent<SFSLogin>();
         var received = typeof(SFSLogin).GetField("isIPReceived", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -62,7 +69,6 @@ public static class Play
         Host.Type("uiFieldLogin", name);
         Host.Type("uiFieldPassword", password);
         Host.Click("uiButtonLogin");
-        Until(() => Host.Scene == "SceneCity" && Host.Show().Contains("guiCashValueText"));
     }
 
     /// <summary>From the city, opens the pub's room selector, enters room 1 and waits for the player's avatar.</summary>
