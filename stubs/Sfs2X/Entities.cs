@@ -113,9 +113,11 @@ namespace Sfs2X.Entities.Data
 	// Its keys and values travel as a JSON object.
 	public class SFSObject : ISFSObject
 	{
-		internal readonly JsonObject Data = new JsonObject();
+		internal JsonObject Data = new JsonObject();
 
 		public static SFSObject NewInstance() => new SFSObject();
+
+		public void PutUtfString(string key, string value) => Data[key] = value;
 
 		public bool ContainsKey(string key) => Data.ContainsKey(key);
 		public string GetUtfString(string key) => (string)Data[key];

@@ -126,6 +126,11 @@ namespace Sfs2X.Server
 					var chat = new JsonObject { ["e"] = SFSEvent.PUBLIC_MESSAGE, ["sender"] = UserJson(session), ["message"] = (string)request["message"] };
 					foreach (var other in session.Last.Users) Send(other, chat);
 					break;
+				case "objectMessage":
+					if (session.Last == null) break;
+					var data = new JsonObject { ["e"] = SFSEvent.OBJECT_MESSAGE, ["sender"] = UserJson(session), ["message"] = request["message"].DeepClone() };
+					foreach (var other in session.Last.Users.Where(other => other != session)) Send(other, data);
+					break;
 				case "privateMessage":
 					var to = sessions.Find(other => other.Name != null && other.Id == (int)request["to"]);
 					if (to == null) break;

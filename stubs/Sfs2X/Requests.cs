@@ -56,6 +56,12 @@ namespace Sfs2X.Requests
 			: base("privateMessage", new JsonObject { ["message"] = message, ["to"] = recipientId }) { }
 	}
 
+	// Goes to the others in the last joined room.
+	public class ObjectMessageRequest : BaseRequest
+	{
+		public ObjectMessageRequest(SFSObject obj) : base("objectMessage", new JsonObject { ["message"] = obj.Data.DeepClone() }) { }
+	}
+
 	public class ExtensionRequest : BaseRequest
 	{
 		public ExtensionRequest(string command, SFSObject parameters)

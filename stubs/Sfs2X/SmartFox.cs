@@ -15,6 +15,7 @@ using System.Text.Json.Nodes;
 using System.Threading;
 using Sfs2X.Core;
 using Sfs2X.Entities;
+using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
 using Sfs2X.Logging;
 using Sfs2X.Requests;
@@ -194,6 +195,10 @@ namespace Sfs2X
 				case SFSEvent.PUBLIC_MESSAGE:
 				case SFSEvent.PRIVATE_MESSAGE:
 					parameters["sender"] = UserOf(message["sender"]);
+					break;
+				case SFSEvent.OBJECT_MESSAGE:
+					parameters["sender"] = UserOf(message["sender"]);
+					parameters["message"] = new SFSObject { Data = message["message"].DeepClone().AsObject() };
 					break;
 				case Wire.BuddyList:
 					BuddyManager.BuddyList.Clear();
