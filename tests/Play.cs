@@ -68,6 +68,8 @@ public static class Play
     /// <summary>From the city, opens the pub's room selector, enters room 1 and waits for the player's avatar.</summary>
     public static MngrLocation EnterRoom()
     {
+        // The city joins the Lobby as it starts: its answer must come there, not to the room scene's join listener.
+        Until(() => SmartFoxConnection.Connection.LastJoinedRoom?.Name == "Lobby");
         Host.Tap("Collider_Pub");
         Host.Click("guiButtonRoom1");
         Until(() => Host.Scene == "SceneLocation" && GameObject.Find("MAIN_GAME") != null);
