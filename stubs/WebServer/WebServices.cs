@@ -31,6 +31,7 @@ namespace WebServer
         readonly HttpListener listener = new HttpListener();
         readonly string gameHost, zone;
         readonly int gamePort;
+        volatile bool stopped;
         readonly List<Account> accounts = new List<Account>();
         readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
         readonly List<Message> messages = new List<Message>();
@@ -65,7 +66,8 @@ namespace WebServer
 
         public void Stop()
         {
-            listener.Stop(); // no longer listening before the serving thread sees its wait end
+            stopped = true; // before the wait ends: the listener may still say it is listening then
+            listener.Stop();
             listener.Close();
         }
 
@@ -79,7 +81,7 @@ namespace WebServer
                 {
                     context = listener.GetContext();
                 }
-                catch (Exception) when (!listener.IsListening)
+                catch (Exception) when (stopped)
                 {
                     return;
                 }
