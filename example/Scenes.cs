@@ -91,11 +91,12 @@ public static partial class Host
         }, typeof(MngrCityVars), typeof(MngrCityUI), typeof(AvatarPartsGrabber), typeof(MyAvatarPanelClass), typeof(ShopPanelClass),
             typeof(FriendsManager), typeof(IAPManager), typeof(MngrCity));
 
-        // The map lies in the x-y plane before the camera, which looks along z.
+        // The map lies in the x-y plane before the camera, which looks along z. CheckCameraOffset keeps each edge
+        // of the view inside the boundary (layer 9, the area the view may show), measuring on the ground (layer 8),
+        // which reaches well past it.
         city.GetComponent<MngrCityVars>().inGameCam.transform.position = new Vector3(0, 0, -10);
-        Box(null, "Ground", 8, new Vector3(0, 0, 0), new Vector3(40, 24, 1));
-        foreach (var (name, x, y, w, h) in new[] { ("BoundaryLeft", -21, 0, 2, 28), ("BoundaryRight", 21, 0, 2, 28), ("BoundaryTop", 0, 13, 44, 2), ("BoundaryBottom", 0, -13, 44, 2) })
-            Box(null, name, 9, new Vector3(x, y, 0), new Vector3(w, h, 1));
+        Box(null, "Ground", 8, new Vector3(0, 0, 0), new Vector3(120, 80, 1));
+        Box(null, "Boundary", 9, new Vector3(0, 0, 0), new Vector3(40, 24, 1));
         int i = 0;
         foreach (var venue in CityRooms().Keys)
             Box(null, venue, 10, new Vector3(-6 + 4 * (i % 4), 3 - 3 * (i++ / 4), -1), new Vector3(1.5f, 1.5f, 1));
