@@ -31,6 +31,7 @@ namespace WebServer
         readonly HttpListener listener = new HttpListener();
         readonly string gameHost, zone;
         readonly int gamePort;
+        volatile bool stopping; // set before the listener stops, which may end the wait before IsListening turns false
         readonly List<Account> accounts = new List<Account>();
         readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
         readonly List<Message> messages = new List<Message>();
@@ -65,6 +66,7 @@ namespace WebServer
 
         public void Stop()
         {
+            stopping = true;
             listener.Stop(); // no longer listening before the serving thread sees its wait end
             listener.Close();
         }
@@ -79,7 +81,7 @@ namespace WebServer
                 {
                     context = listener.GetContext();
                 }
-                catch (Exception) when (!listener.IsListening)
+                catch (Exception) when (stopping || !listener.IsListening)
                 {
                     return;
                 }
