@@ -94,7 +94,7 @@ public static partial class Host
             switch (words[0])
             {
                 case "show": return Show();
-                case "click": return Click(words[1]);
+                case "click": return Click(string.Join(" ", words.Skip(1))); // names such as "btn_Short Hair" hold spaces
                 case "type": return Type(words[1], string.Join(" ", words.Skip(2)));
                 case "toggle": return Toggle(words[1], words.Length < 3 || words[2] != "off");
                 case "tap": return Tap(words[1]);

@@ -23,7 +23,7 @@ static class Program
         float resume = 0; // the game time at which the last wait ends
         while (true)
         {
-            while (Time.time + 1e-4f >= resume && input.TryTake(out var line))
+            if (Time.time + 1e-4f >= resume && input.TryTake(out var line)) // one a frame, as a person clicks
             {
                 var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length > 0 && words[0] == "quit")

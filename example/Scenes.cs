@@ -279,6 +279,8 @@ public static partial class Host
         foreach (var path in parts)
             if (path.StartsWith(head)) Child(rig.transform, path).AddComponent<MeshRenderer>();
             else Child(rig.transform, path).AddComponent<SkinnedMeshRenderer>();
+        foreach (var side in "LR") foreach (var lid in new[] { "eye_Close_" + side, "eyeLashe_" + side + "Close" }) // the eyes start open
+            Child(rig.transform, head + "gEyes/eyeClose_" + side + "/" + lid).SetActive(false);
         return rig;
     }
 
