@@ -748,6 +748,11 @@ public class MyAvatarPanelClass : MonoBehaviour {
 					ClothItemClicked (3, 1, 0, 0, 0, true);
 				});
 			}
+			if (currentMenuLevel == 3 && currentMenuSubLevel == 2) {
+				tmp_Btn_Avtr_WithImage.GetComponent<Button> ().onClick.AddListener (() => {
+					ClothItemClicked (3, 2, 0, 0, 0, true);
+				});
+			}
 			if (currentMenuLevel == 3 && currentMenuSubLevel == 3) {
 				tmp_Btn_Avtr_WithImage.GetComponent<Button> ().onClick.AddListener (() => {
 					ClothItemClicked (3, 3, 0, 0, 0, true);
