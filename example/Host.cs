@@ -211,7 +211,7 @@ public static partial class Host
     }
 
     /// <summary>
-    /// The visible buttons with their labels, input fields, toggles and texts, one line each, named by their
+    /// The visible buttons with their labels, input fields, toggles, texts and images (with their sprite), one line each, named by their
     /// object's name (with the parent's where two share it, then #2, #3, ...).
     /// </summary>
     static List<(string name, string line)> Lines()
@@ -225,6 +225,7 @@ public static partial class Host
             else if (g.GetComponent<InputField>() is { } field) rows.Add((g, n => n + " = \"" + field.text + "\"" + (field.text == "" && Labels() != "" ? " (" + Labels() + ")" : "")));
             else if (g.GetComponent<Toggle>() is { } toggle) rows.Add((g, n => (toggle.isOn ? "[x] " : "[ ] ") + n + " " + Labels()));
             else if (g.GetComponent<Text>() is { } text && text.text != "") rows.Add((g, n => n + ": " + text.text));
+            else if (g.GetComponent<Image>() is { } image) rows.Add((g, n => n + (image.sprite ? ": " + image.sprite.name : "")));
             else if (g.GetComponent<TextMesh>() is { } mesh && mesh.text != "" && g.name != "myName") rows.Add((g, n => n + ": " + mesh.text));
         }
         var named = rows.Select(r => (r.line, name: rows.Count(o => o.g.name == r.g.name) > 1 && r.g.transform.parent != null

@@ -17,7 +17,8 @@ public static partial class Host
     /// <summary>
     /// Where a blank field goes: under the field before the colon, when the script has that field,
     /// if its name matches one of the patterns after it (* is any text). Else it goes under the
-    /// script's object, or FriendsManager's under the messenger panel unless the script's object holds one of that name.
+    /// script's object, or FriendsManager's under the messenger panel (its new-mail icon for the main button beside
+    /// that button) unless the script's object holds one of that name.
     /// </summary>
     static readonly string[] Layout =
     {
@@ -54,7 +55,6 @@ public static partial class Host
         "ui_MsgNew_Input_Panel: ui_MsgNew_*",
         "guiPanelSCROLLER_Friends: guiPanelFriendsContainer",
         "guiPanelSCROLLER_Messages: guiPanelMessagesContainer",
-        "uiBtn_MessagesInbox: uiImageNewMsg",
         "myAvatarNameParentGO: myAvatarNameText3D",
     };
 
@@ -73,7 +73,7 @@ public static partial class Host
         foreach (var (name, build) in new (string, Action)[] { ("SceneLogin", BuildLogin), ("SceneCity", BuildCity), ("SceneLocation", BuildLocation) })
             EngineHost.RegisterScene(name, () =>
             {
-                (Scene, sceneBuilt) = (name, Time.time);
+                (Scene, sceneBuilt, shownScene) = (name, Time.time, null);
                 build();
             });
     }
@@ -228,8 +228,9 @@ public static partial class Host
                 .Any(p => Regex.IsMatch(name, "^" + Regex.Escape(p).Replace("\\*", ".*") + "$", RegexOptions.IgnoreCase))) owner = fields[parts[0]];
         }
         if (owner != null) return Blank(script, owner, fields).transform;
+        bool main = name.EndsWith("OnMainFriendsButton"); // beside the city's friends button or the room's messenger button
         var messenger = script is FriendsManager && script.transform.Find(name) == null // a panel of the room's UI is shared
-            ? GameObject.Find("guiPanelMessenger") ?? GameObject.Find("uiPanel_Messenger") : null;
+            ? GameObject.Find(main ? "guiPanelMainButtons" : "guiPanelMessenger") ?? GameObject.Find(main ? "uiPanel_BottomBar" : "uiPanel_Messenger") : null;
         return messenger != null ? messenger.transform : script.transform;
     }
 

@@ -34,6 +34,7 @@ namespace WebServer
         readonly List<Account> accounts = new List<Account>();
         readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
         readonly List<Message> messages = new List<Message>();
+        volatile bool stopped;
 
         /// <summary>The port listened on, the one chosen when 0 was given.</summary>
         public int Port { get; }
@@ -65,7 +66,8 @@ namespace WebServer
 
         public void Stop()
         {
-            listener.Stop(); // no longer listening before the serving thread sees its wait end
+            stopped = true; // before the serving thread sees its wait end (IsListening may not be false yet)
+            listener.Stop();
             listener.Close();
         }
 
@@ -79,7 +81,7 @@ namespace WebServer
                 {
                     context = listener.GetContext();
                 }
-                catch (Exception) when (!listener.IsListening)
+                catch (Exception) when (stopped)
                 {
                     return;
                 }
