@@ -288,10 +288,11 @@ public class FriendsManager : MonoBehaviour
         {
             Debug.Log("Reading Inbox Data... : " + www.text);
 
-            // "e" means an empty folder and adds no rows. Replies shorter than five characters are
-            // also ignored without a log entry.
+            // "e" means an empty folder and adds no rows; an empty inbox hides the new-mail icon.
+            // Replies shorter than five characters are also ignored without a log entry.
             if (www.text == "e")
             {
+                if (tmpMode == 1) ShowNewMsgsIcon(false);
             }
             else if (www.text.Length >= 5)
             {
@@ -751,12 +752,12 @@ public class FriendsManager : MonoBehaviour
             FriendListPanels.Add("f_" + tmpFriend.Value.myName, gui_newFPanel);
             
             // Offline is the default. Room text and the go-to handler are set only for online
-            // buddies.
+            // buddies that have set "l" (one still signing in has not).
             string roomLocation = string.Empty;
             string tmpText = "offline";
             bool isOnline = false;
             
-            if (smartFox.BuddyManager.GetBuddyByName(tmpFriend.Value.myName).IsOnline)
+            if (smartFox.BuddyManager.GetBuddyByName(tmpFriend.Value.myName).IsOnline && smartFox.BuddyManager.GetBuddyByName(tmpFriend.Value.myName).GetVariable("l") != null)
             {
                 // Buddy variable "l" holds the friend's room name. That name is shown and also
                 // passed on to GoToBuddyRoom.
@@ -939,6 +940,7 @@ public class FriendsManager : MonoBehaviour
 
             if (www.text == "e")
             {
+                MyGeneralVarsContainer.FriendList.Clear();
             }
             else if (www.text.Length >= 5)
             {

@@ -1055,6 +1055,7 @@ public class SFSLogin : MonoBehaviour {
 		if (String.IsNullOrEmpty (www.error)) {
 			Debug.Log ("Reading Avatar Data... : " + www.text);
 			if (www.text == "e") {
+				MyGeneralVarsContainer.FriendList.Clear ();
 			} else if (www.text.Length >= 5) {
 				if (www.text.Substring (0, 5) != "<?xml") {
 					Debug.LogError ("WWW READ ERROR RETURNED: " + www.text);
@@ -1068,6 +1069,7 @@ public class SFSLogin : MonoBehaviour {
 						MyGeneralVarsContainer.FriendList.Add (int.Parse (rowDetail.Attributes.GetNamedItem ("f").Value), 
 							new MsgrFriendObject (int.Parse (rowDetail.Attributes.GetNamedItem ("f").Value),
 								rowDetail.Attributes.GetNamedItem ("n").Value));
+						smartFox.Send (new Sfs2X.Requests.Buddylist.AddBuddyRequest (rowDetail.Attributes.GetNamedItem ("n").Value));
 					}
 				}
 			}
