@@ -36,10 +36,10 @@ public static class Play
         }
     }
 
-    /// <summary>Posts a request to the web stand-in and returns its answer.</summary>
-    public static string Web(string service, Dictionary<string, string> form)
+    /// <summary>Posts a request to the web stand-in, in a session from uty_SignIn if one is given, and returns its answer.</summary>
+    public static string Web(string service, Dictionary<string, string> form, string session = null)
     {
-        var answer = http.PostAsync(EngineHost.WebUrl + "/acon/" + service + ".php", new FormUrlEncodedContent(form)).Result;
+        var answer = http.PostAsync(EngineHost.WebUrl + "/acon/" + service + ".php" + (session == null ? "" : "?I=" + session), new FormUrlEncodedContent(form)).Result;
         return answer.Content.ReadAsStringAsync().Result;
     }
 
