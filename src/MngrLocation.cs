@@ -154,7 +154,6 @@ public class MngrLocation : MonoBehaviour {
 					// The lambda captures the loop variable; in C# 5 and later each foreach
 					// iteration has its own copy, so the button targets this avatar's ID.
 					g.uiButton_RequestFriends.onClick.AddListener(() => SendFriendsRequest(user.Key) );
-					privMsgLastFriendRequestSentToID = 0;
 				}
 			}
 		}
@@ -169,8 +168,8 @@ public class MngrLocation : MonoBehaviour {
 			}
 		}			
 		if (!friendsExists) {
-			// Repeated taps on the same avatar send only one request; opening the avatar panel
-			// resets this ID to 0, which allows a new send.
+			// Repeated requests to the same avatar send only one; a request to another avatar
+			// allows a new send.
 			if (privMsgLastFriendRequestSentToID != tmpID) {
 				smartFox.Send( new PrivateMessageRequest("#f~r*", tmpID) );
 			}
@@ -485,9 +484,9 @@ public class MngrLocation : MonoBehaviour {
 	}
 	
 	public void MoveAvatarOther(GameObject avatarGO, string tmpPoleName, int tmpAction) {
-		// Only action 1 (sit) and 2 (lie) start a walk; any other action value leaves the avatar
+		// Only action 1 (stand) and 2 (sit) start a walk; any other action value leaves the avatar
 		// where it is.
-		if (tmpAction == 1 || tmpAction == 2) { // sit or lie
+		if (tmpAction == 1 || tmpAction == 2) { // stand or sit
 			// A null or unknown pole name, or a taken pole, leaves the remote avatar where it is.
 			if (tmpPoleName != null && PolaMngr.polaList.ContainsKey(tmpPoleName) && !PolaMngr.polaList[tmpPoleName].GetComponent<HomePoleClass>().isTaken) {
 				//start moving
@@ -500,7 +499,7 @@ public class MngrLocation : MonoBehaviour {
 	}
 	
 	public void MoveAvatar(string tmpPoleName, int tmpAction) {
-		if (tmpAction == 1 || tmpAction == 2) { // sit or lie
+		if (tmpAction == 1 || tmpAction == 2) { // stand or sit
 			// The local avatar's walk and its broadcast happen only when the pole is free; "t" and
 			// "a" are sent together so remote clients get both in one update.
 			if (!PolaMngr.polaList[tmpPoleName].GetComponent<HomePoleClass>().isTaken) {
