@@ -19,7 +19,7 @@ public static partial class Host
     /// <summary>The game server stand-in's zone.</summary>
     public const string Zone = "CityZone";
 
-    public const string Help = "commands: show | click NAME | type NAME TEXT | toggle NAME [on|off] | tap NAME | drag NAME DX DY | drag X Y DX DY | scroll N | wait SECONDS | quit\n";
+    public const string Help = "commands: show | click NAME | type NAME TEXT | toggle NAME [on|off] | tap NAME | drag NAME DX DY [right] | drag X Y DX DY [right] | scroll N | where NAME | wait SECONDS | quit\n";
 
     static GameServer game;
     static WebServices web;
@@ -88,6 +88,8 @@ public static partial class Host
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return "";
+        int button = words[0] == "drag" && words[^1] == "right" ? 1 : 0;
+        if (button == 1) words = words[..^1];
         float F(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
         try
         {
@@ -98,9 +100,10 @@ public static partial class Host
                 case "type": return Type(words[1], string.Join(" ", words.Skip(2)));
                 case "toggle": return Toggle(words[1], words.Length < 3 || words[2] != "off");
                 case "tap": return Tap(words[1]);
-                case "drag": return words.Length == 4 ? Drag(words[1], F(2), F(3)) : Drag(new Vector3(F(1), F(2)), F(3), F(4));
+                case "drag": return words.Length == 4 ? Drag(words[1], F(2), F(3), button) : Drag(new Vector3(F(1), F(2)), F(3), F(4), button);
                 case "scroll": return Scroll(F(1));
                 case "wait": return Wait(F(1));
+                case "where": return Where(words[1]);
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException) { }
@@ -147,17 +150,17 @@ public static partial class Host
         return Changes();
     }
 
-    /// <summary>Drags the mouse from the scene object's screen point by dx, dy pixels over ten frames.</summary>
-    public static string Drag(string name, float dx, float dy)
+    /// <summary>Drags the mouse (button 0 left, 1 right) from the scene object's screen point by dx, dy pixels over ten frames.</summary>
+    public static string Drag(string name, float dx, float dy, int button = 0)
     {
         var point = ScreenPoint(name);
-        return point == null ? "? no camera shows " + name + "\n" : Drag(point.Value, dx, dy);
+        return point == null ? "? no camera shows " + name + "\n" : Drag(point.Value, dx, dy, button);
     }
 
-    /// <summary>Drags the mouse from a screen point (pixels from the bottom left) by dx, dy pixels over ten frames.</summary>
-    public static string Drag(Vector3 from, float dx, float dy)
+    /// <summary>Drags the mouse (button 0 left, 1 right) from a screen point (pixels from the bottom left) by dx, dy pixels over ten frames.</summary>
+    public static string Drag(Vector3 from, float dx, float dy, int button = 0)
     {
-        Press(from);
+        Press(from, button);
         for (int i = 1; i <= 10; i++)
         {
             EngineHost.MouseMove(from + new Vector3(dx, dy) * (i / 10f));
@@ -165,7 +168,7 @@ public static partial class Host
             EngineHost.SetAxis("Mouse Y", dy / 100);
             Frame();
         }
-        EngineHost.MouseUp(0);
+        EngineHost.MouseUp(button);
         Frame();
         return Changes();
     }
@@ -184,6 +187,16 @@ public static partial class Host
         float end = Time.time + seconds;
         while (Time.time + 1e-4f < end) Frame();
         return Changes();
+    }
+
+    /// <summary>Where the scene object stands: its position, its turn about the vertical axis and the animation state it plays, if any.</summary>
+    public static string Where(string name)
+    {
+        var g = EngineHost.ActiveObjects().FirstOrDefault(o => Named(o, name));
+        if (g == null) return "? no object " + name + "\n";
+        var (p, animator) = (g.transform.position, g.transform.GetComponentsInChildren<Animator>().FirstOrDefault());
+        return FormattableString.Invariant($"{name} at {p.x:0.##} {p.y:0.##} {p.z:0.##}, turned {g.transform.eulerAngles.y:0.#}") +
+            (animator != null ? ", " + EngineHost.AnimatorState(animator, 0) : "") + "\n";
     }
 
     /// <summary>The whole visible interface.</summary>
@@ -283,11 +296,11 @@ public static partial class Host
         return null;
     }
 
-    static void Press(Vector3 point)
+    static void Press(Vector3 point, int button = 0)
     {
         EngineHost.PointerOverUI = false;
         EngineHost.MouseMove(new Vector3(point.x, point.y));
-        EngineHost.MouseDown(0);
+        EngineHost.MouseDown(button);
         Frame();
     }
 }
