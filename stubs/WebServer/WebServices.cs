@@ -29,6 +29,7 @@ namespace WebServer
         const string Slots = "abcdefghijklmno";
 
         readonly HttpListener listener = new HttpListener();
+        volatile bool stopped;
         readonly string gameHost, zone;
         readonly int gamePort;
         readonly List<Account> accounts = new List<Account>();
@@ -65,7 +66,8 @@ namespace WebServer
 
         public void Stop()
         {
-            listener.Stop(); // no longer listening before the serving thread sees its wait end
+            stopped = true; // before the serving thread sees its wait end, which Stop does before IsListening turns false
+            listener.Stop();
             listener.Close();
         }
 
@@ -79,7 +81,7 @@ namespace WebServer
                 {
                     context = listener.GetContext();
                 }
-                catch (Exception) when (!listener.IsListening)
+                catch (Exception) when (stopped)
                 {
                     return;
                 }
