@@ -89,9 +89,9 @@ namespace WebServer
                 {
                     Reply(context);
                 }
-                catch (HttpListenerException)
+                catch (Exception e) when (e is HttpListenerException || stopping)
                 {
-                    // The client went away before the answer was written.
+                    // The client went away, or the server stopped, before the answer was written.
                 }
             }
         }
