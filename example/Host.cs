@@ -189,14 +189,19 @@ public static partial class Host
         return Changes();
     }
 
-    /// <summary>Where the scene object stands: its position, its turn about the vertical axis and the animation state it plays, if any.</summary>
+    /// <summary>
+    /// Where the scene object stands: its position, its turn about the vertical axis, the animation state it plays, if any,
+    /// and the visible parts under it with their materials (an avatar's clothes).
+    /// </summary>
     public static string Where(string name)
     {
         var g = EngineHost.ActiveObjects().FirstOrDefault(o => Named(o, name));
         if (g == null) return "? no object " + name + "\n";
-        var (p, animator) = (g.transform.position, g.transform.GetComponentsInChildren<Animator>().FirstOrDefault());
+        var (p, animator, active) = (g.transform.position, g.transform.GetComponentsInChildren<Animator>().FirstOrDefault(), EngineHost.ActiveObjects());
+        var shown = g.transform.GetComponentsInChildren<Renderer>().Where(r => r.enabled && r.sharedMaterial != null && active.Contains(r.gameObject))
+            .Select(r => r.name + " " + r.sharedMaterial.name).ToList();
         return FormattableString.Invariant($"{name} at {p.x:0.##} {p.y:0.##} {p.z:0.##}, turned {g.transform.eulerAngles.y:0.#}") +
-            (animator != null ? ", " + EngineHost.AnimatorState(animator, 0) : "") + "\n";
+            (animator != null ? ", " + EngineHost.AnimatorState(animator, 0) : "") + (shown.Count > 0 ? "; shows " + string.Join(", ", shown) : "") + "\n";
     }
 
     /// <summary>The whole visible interface.</summary>
