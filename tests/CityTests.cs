@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using Sfs2X;
 using Sfs2X.Logging;
 using Sfs2X.Requests;
@@ -23,25 +22,13 @@ public class CityTests
         Play.SignIn("tomsmith", "secret123");
     }
 
-    /// <summary>Another user on the game server, through a client of its own.</summary>
-    static SmartFox Other(string name)
-    {
-        string address = Play.Web("uty_GetSIP", new Dictionary<string, string> { ["l"] = "en" });
-        var other = new SmartFox(false);
-        other.Connect("127.0.0.1", int.Parse(Regex.Match(address, "p=\"(\\d+)\"").Groups[1].Value));
-        Play.Until(() => { other.ProcessEvents(); return other.IsConnected; });
-        other.Send(new LoginRequest(name, "", Host.Zone));
-        Play.Until(() => { other.ProcessEvents(); return other.MySelf != null; });
-        return other;
-    }
-
     [Fact]
     public void ArrivingShowsTheProfileJoinsTheLobbyAndKeepsTheCountsCurrent()
     {
         Arrive();
         var sent = new List<string>();
         SmartFoxConnection.Connection.AddLogListener(LogLevel.DEBUG, e => sent.Add((string)e.Params["message"]));
-        var ann = Other("annsmith");
+        var ann = Play.Other("annsmith");
         ann.Send(new AddBuddyRequest("tomsmith"));
 
         Play.Until(() => SmartFoxConnection.Connection.LastJoinedRoom?.Name == "Lobby");
@@ -52,7 +39,7 @@ public class CityTests
         Assert.Contains("guiCashValueText: 25", screen);
 
         ann.Send(new JoinRoomRequest("Restaurant2"));
-        Other("bobsmith").Send(new JoinRoomRequest("Restaurant5"));
+        Play.Other("bobsmith").Send(new JoinRoomRequest("Restaurant5"));
         Play.Until(() => Host.Show().Contains("guiUsersOnlineValueText: 3"), 6);
         Assert.Contains("guiUCount_RestaurantText: 2", Host.Show());
     }
@@ -72,7 +59,7 @@ public class CityTests
     public void AVenueTapOpensTheRoomSelectorAndARoomLoadsTheLocation()
     {
         Arrive();
-        var ann = Other("annsmith");
+        var ann = Play.Other("annsmith");
 
         string opened = Host.Tap("Collider_Casino");
         Assert.Contains("guiPanelRoomName: Restaurant", opened);
@@ -195,7 +182,7 @@ public class CityTests
         Arrive();
         MyGeneralVarsContainer.FriendList.Clear(); // left by an earlier world: an empty list is read as no change
         Play.Account("annsmith", "secret123", 2);
-        var ann = Other("annsmith");
+        var ann = Play.Other("annsmith");
         string session = Play.Web("uty_SignIn", new Dictionary<string, string> { ["ul"] = "annsmith", ["up"] = "secret123" });
         Assert.Equal("OK", Play.Web("uty_FAdd", new Dictionary<string, string> { ["I"] = session, ["n"] = "tomsmith" }));
         var me = SmartFoxConnection.Connection.MySelf;

@@ -29,12 +29,7 @@ public class FriendsMailTests
     /// <summary>The other player signed in on its own client; with a room, its whereabouts (buddy variable l) are set.</summary>
     static SmartFox Other(string name, string room = null)
     {
-        int port = int.Parse(Regex.Match(Play.Web("uty_GetSIP", new() { ["l"] = "en" }), "p=\"(\\d+)\"").Groups[1].Value);
-        var other = new SmartFox(false);
-        other.Connect("127.0.0.1", port);
-        Pump(other, () => other.IsConnected);
-        other.Send(new LoginRequest(name, "", Host.Zone));
-        Pump(other, () => other.MySelf != null);
+        var other = Play.Other(name);
         if (room != null) other.Send(new SetBuddyVariablesRequest(new List<BuddyVariable> { new SFSBuddyVariable("l", room) }));
         return other;
     }

@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
+using System.Text.RegularExpressions;
+using Sfs2X;
+using Sfs2X.Entities.Variables;
+using Sfs2X.Requests;
 using UnityEngine;
 using Xunit;
 
@@ -83,4 +88,20 @@ public static class Play
         Until(() => location.myAvatar != null);
         return location;
     }
+
+    /// <summary>Another user: a client of its own on the game server stand-in, connected and logged in under that name.</summary>
+    public static SmartFox Other(string name)
+    {
+        string address = Web("uty_GetSIP", new Dictionary<string, string> { ["l"] = "en" });
+        var other = new SmartFox(false);
+        other.Connect("127.0.0.1", int.Parse(Regex.Match(address, "p=\"(\\d+)\"").Groups[1].Value));
+        Until(() => { other.ProcessEvents(); return other.IsConnected; });
+        other.Send(new LoginRequest(name, "", Host.Zone));
+        Until(() => { other.ProcessEvents(); return other.MySelf != null; });
+        return other;
+    }
+
+    /// <summary>Sets the client's user variables.</summary>
+    public static void Set(SmartFox client, params (string name, object value)[] vars) =>
+        client.Send(new SetUserVariablesRequest(vars.Select(v => (UserVariable)new SFSUserVariable(v.name, v.value)).ToList()));
 }

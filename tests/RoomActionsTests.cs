@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities;
-using Sfs2X.Entities.Variables;
 using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.AI;
@@ -36,13 +34,13 @@ public class RoomActionsTests
 
         // The other's avatar walks on its t and a; the tile it walks to is refused to the player; its r is followed.
         var anna = GameObject.Find("annajones");
-        Set(other, ("t", "home_34_22"), ("a", 1));
+        Play.Set(other, ("t", "home_34_22"), ("a", 1));
         Play.Until(() => Walking(anna));
         Host.Tap("home_34_22");
         Assert.Equal("home_20_26", me.GetComponent<AvatarMain>().poleTakenByMe);
         Play.Until(() => !Walking(anna));
         Assert.Equal("femAnim_001_idle", State(anna));
-        Set(other, ("r", 45.0));
+        Play.Set(other, ("r", 45.0));
         Play.Until(() => Mathf.Abs(anna.transform.eulerAngles.y - 45) < 0.01f);
         Assert.Equal("home_20_26", Heard(other, myId, "t"));
     }
@@ -56,14 +54,14 @@ public class RoomActionsTests
         Host.Tap("home_24_30");
         foreach (var (tile, action) in new[] { ("home_34_22", 3), ("home_34_22", 0), ("home_99_99", 1), ("home_24_30", 1) })
         {
-            Set(other, ("t", tile), ("a", action));
+            Play.Set(other, ("t", tile), ("a", action));
             int id = other.MySelf.Id;
             Play.Until(() => Var(id, "t") as string == tile && Var(id, "a") is int a && a == action);
             Assert.Equal("home_30_30", anna.poleTakenByMe);
             Assert.False(Walking(anna.gameObject));
         }
 
-        Set(other, ("t", "home_34_22"), ("a", 1));
+        Play.Set(other, ("t", "home_34_22"), ("a", 1));
         Play.Until(() => anna.poleTakenByMe == "home_34_22");
         location.MoveAvatar("home_20_26", 0);
         location.MoveAvatar("home_20_26", 3);
@@ -163,25 +161,17 @@ public class RoomActionsTests
         Play.Account("annajones", "secret123", 2);
         Play.SignIn("tomsmith", "secret123");
         var location = Play.EnterRoom();
-        var other = new SmartFox(false);
+        var other = Play.Other("annajones");
         var heard = new List<string>();
         other.AddEventListener(SFSEvent.PRIVATE_MESSAGE, e =>
         {
             if ((User)e.Params["sender"] != other.MySelf) heard.Add((string)e.Params["message"]);
         });
-        string server = Play.Web("uty_GetSIP", new Dictionary<string, string> { ["l"] = "en" });
-        other.Connect("127.0.0.1", int.Parse(Regex.Match(server, "p=\"(\\d+)\"").Groups[1].Value));
-        Play.Until(() => Pump(other) && other.IsConnected);
-        other.Send(new LoginRequest("annajones", "", Host.Zone));
-        Play.Until(() => Pump(other) && other.MySelf != null);
         other.Send(new JoinRoomRequest(MyGeneralVarsContainer.myCurrentRoomName));
-        Set(other, ("i", "2"), ("t", "home_30_30"), ("a", 0), ("r", 0.0), ("g", 2), ("m", 1));
+        Play.Set(other, ("i", "2"), ("t", "home_30_30"), ("a", 0), ("r", 0.0), ("g", 2), ("m", 1));
         Play.Until(() => GameObject.Find("annajones") != null);
         return (location, other, heard);
     }
-
-    static void Set(SmartFox client, params (string name, object value)[] vars) =>
-        client.Send(new SetUserVariablesRequest(vars.Select(v => (UserVariable)new SFSUserVariable(v.name, v.value)).ToList()));
 
     static void Send(SmartFox client, string message) =>
         client.Send(new PrivateMessageRequest(message, SmartFoxConnection.Connection.MySelf.Id));

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Sfs2X;
 using Sfs2X.Entities.Data;
-using Sfs2X.Entities.Variables;
 using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.AI;
@@ -25,16 +23,8 @@ public class RoomTests
     /// <summary>Other users: clients of the game server stand-in, signed in and joined to the room.</summary>
     static List<SmartFox> Join(string room, params string[] names)
     {
-        string address = Play.Web("uty_GetSIP", new Dictionary<string, string> { ["l"] = "en" });
-        int port = int.Parse(Regex.Match(address, "p=\"(\\d+)\"").Groups[1].Value);
-        var users = names.Select(_ => new SmartFox(false)).ToList();
-        users.ForEach(user => user.Connect("127.0.0.1", port));
-        Play.Until(() => users.All(user => { user.ProcessEvents(); return user.IsConnected; }));
-        for (int i = 0; i < names.Length; i++)
-        {
-            users[i].Send(new LoginRequest(names[i], "", Host.Zone));
-            users[i].Send(new JoinRoomRequest(room));
-        }
+        var users = names.Select(Play.Other).ToList();
+        users.ForEach(user => user.Send(new JoinRoomRequest(room)));
         Play.Until(() => users.All(user => { user.ProcessEvents(); return user.LastJoinedRoom != null; }));
         return users;
     }
@@ -49,13 +39,10 @@ public class RoomTests
     static SmartFox Anna(string tile = "home_20_30", int action = 1)
     {
         var anna = Join(MyGeneralVarsContainer.myCurrentRoomName, "annasmith")[0];
-        Set(anna, ("i", "2"), ("g", 2), ("t", tile), ("a", action), ("r", 90.0), ("m", 1));
+        Play.Set(anna, ("i", "2"), ("g", 2), ("t", tile), ("a", action), ("r", 90.0), ("m", 1));
         Play.Until(() => GameObject.Find("annasmith") != null);
         return anna;
     }
-
-    static void Set(SmartFox user, params (string name, object value)[] vars) =>
-        user.Send(new SetUserVariablesRequest(vars.Select(v => (UserVariable)new SFSUserVariable(v.name, v.value)).ToList()));
 
     static HomePoleClass Pole(string name) => PolaMngr.polaList[name].GetComponent<HomePoleClass>();
 
@@ -96,7 +83,7 @@ public class RoomTests
         Play.Until(() => GameObject.Find("annasmith") == null);
         Assert.False(Pole("home_20_30").isTaken);
         anna.Send(new JoinRoomRequest(MyGeneralVarsContainer.myCurrentRoomName));
-        Set(anna, ("t", "home_21_30"));
+        Play.Set(anna, ("t", "home_21_30"));
         Play.Until(() => GameObject.Find("annasmith") != null);
         var remove = SFSObject.NewInstance();
         remove.PutUtfString("cmd", "rm");
@@ -160,7 +147,7 @@ public class RoomTests
         Assert.Equal("headModel_1_sad", Head("tomsmith"));
         Assert.DoesNotContain("uiButton_Smiley_Sad", Host.Show());
         Play.Until(() => { anna.ProcessEvents(); return anna.UserManager.GetUserById(tom.Id).GetVariable("m").GetIntValue() == 4; });
-        Set(anna, ("m", 5));
+        Play.Set(anna, ("m", 5));
         Play.Until(() => Head("annasmith") == "headModel_1_angry");
     }
 
@@ -219,15 +206,15 @@ public class RoomTests
         var anna = Join(MyGeneralVarsContainer.myCurrentRoomName, "annasmith")[0];
         var seen = SmartFoxConnection.Connection.UserManager;
 
-        Set(anna, ("i", "2"), ("g", 2), ("t", "home_20_30"));
+        Play.Set(anna, ("i", "2"), ("g", 2), ("t", "home_20_30"));
         Play.Until(() => seen.GetUserById(anna.MySelf.Id)?.GetVariable("t") != null);
         Assert.Null(GameObject.Find("annasmith"));
 
-        Set(anna, ("a", 1), ("r", 0.0), ("m", 1), ("t", "home_99_99"));
+        Play.Set(anna, ("a", 1), ("r", 0.0), ("m", 1), ("t", "home_99_99"));
         Play.Until(() => seen.GetUserById(anna.MySelf.Id).GetVariable("m") != null);
         Assert.Null(GameObject.Find("annasmith"));
 
-        Set(anna, ("t", "home_20_31"));
+        Play.Set(anna, ("t", "home_20_31"));
         Play.Until(() => GameObject.Find("annasmith") != null);
         Assert.Equal(PolaMngr.polaList["home_20_31"].transform.position, GameObject.Find("annasmith").transform.position);
     }

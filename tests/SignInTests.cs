@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
-using Sfs2X;
-using Sfs2X.Requests;
 using Xunit;
 
 // The sign-in screen (SFSLogin): the panels on start, sign-in and registration.
@@ -66,12 +63,7 @@ public class SignInTests
     {
         Play.Fresh();
         Play.Account("annalee2", "secret123", gender: 2);
-        string sip = Play.Web("uty_GetSIP", new Dictionary<string, string> { ["l"] = "en" });
-        var other = new SmartFox(true);
-        other.Connect("127.0.0.1", int.Parse(Regex.Match(sip, "p=\"(\\d+)\"").Groups[1].Value));
-        Play.Until(() => { other.ProcessEvents(); return other.IsConnected; });
-        other.Send(new LoginRequest("tomsmith", "", Host.Zone));
-        Play.Until(() => { other.ProcessEvents(); return other.MySelf != null; });
+        Play.Other("tomsmith");
 
         Play.Login("tomsmith", "secret123");
         Play.Until(() => Host.Show().Contains("StatusField: Login error: tomsmith is already logged in"));
