@@ -9,13 +9,6 @@ using Xunit;
 // ShopPanelClass), played from the city's My Avatar and shop buttons.
 public class AvatarShopTests
 {
-    static void SignedIn(string name, int gender = 1)
-    {
-        Play.Fresh();
-        Play.Account(name, "secret123", gender);
-        Play.SignIn(name, "secret123");
-    }
-
     /// <summary>Clicks the buttons in turn, a frame after each, as a person does.</summary>
     static string Click(params string[] names)
     {
@@ -45,7 +38,7 @@ public class AvatarShopTests
     [Fact]
     public void MyAvatarDressesUndressesAndSavesTheOutfitAndSkin()
     {
-        SignedIn("tomsmith");
+        Play.SignedIn();
         string city = Click("guiButtonMyAvatar");
 
         Assert.True(Worn("avatarMaleRIG") && !Worn("avatarFemaleRIG"));
@@ -80,7 +73,7 @@ public class AvatarShopTests
     [Fact]
     public void DraggingSidewaysTurnsBothRigsAndAShortMoveDoesNot()
     {
-        SignedIn("tomsmith");
+        Play.SignedIn();
         Click("guiButtonMyAvatar");
         var parts = GameObject.Find("MngrCity").GetComponent<AvatarPartsGrabber>();
 
@@ -94,7 +87,7 @@ public class AvatarShopTests
     [Fact]
     public void ShopPreviewsOnTheFirstClickAndSellsAfterTheSecond()
     {
-        SignedIn("tomsmith");
+        Play.SignedIn();
         Click("guiButtonShop", "btn_HAIR");
         string list = Click("btn_Short Hair");
         Assert.Contains("+ [btn_2_1_2_1] \n", list); // two colours behind one button
@@ -122,7 +115,7 @@ public class AvatarShopTests
     [Fact]
     public void PurchaseRefusalsShowTheirMessagesAndTakeNothing()
     {
-        SignedIn("tomsmith");
+        Play.SignedIn();
         Click("guiButtonShop", "btn_TORSO", "btn_Pullovers", "btn_3_3_1_1", "btn_3_3_1_1", "confPurchaseBTN_Buy");
         Play.Until(() => Line("confDialogMessageText") != null);
         Assert.Equal("confDialogMessageText: You don't have enough funds to purchase this item.", Line("confDialogMessageText"));
@@ -140,7 +133,7 @@ public class AvatarShopTests
     [Fact]
     public void AShopItemWithoutAThumbnailTakesTheUpdatePath()
     {
-        SignedIn("tomsmith");
+        Play.SignedIn();
         ShopAvatarItemListClass.AddClothItemToList(new ShopClothesItem(3, 1, 9, 1, 0, 0, 10)); // no art registered for it
         Click("guiButtonShop", "btn_TORSO");
         var log = new StringWriter();
@@ -157,7 +150,7 @@ public class AvatarShopTests
     [Fact]
     public void APriceComesOffOnceFromItsOwnCurrencyAndOwnedItemsNeverSellAgain()
     {
-        SignedIn("tomsmith");
+        Play.SignedIn();
         Click("guiButtonShop", "btn_HAIR", "btn_Short Hair", "btn_2_1_2_1", "btn_2_1_2_2", "btn_2_1_2_2", "confPurchaseBTN_Buy");
         Play.Until(() => Line("confPurchasePrice") == null);
         Assert.Equal("guiCoinsValueText: 220", Line("guiCoinsValueText"));
@@ -178,7 +171,7 @@ public class AvatarShopTests
     [Fact]
     public void EachGarmentTakesOffWhatItExcludesOnTheModelAndInTheSavedDescription()
     {
-        SignedIn("tomsmith");
+        Play.SignedIn();
         foreach (var (main, sub) in new[] { (3, 2), (3, 3), (3, 4), (4, 1) }) MyClothesListClass.AddClothItemToList(new ClothesItem(main, sub, 1, 1, 0));
         Click("guiButtonMyAvatar");
         // Long hair, a jacket and a dress, which the male rig cannot show, as if worn.
@@ -207,7 +200,7 @@ public class AvatarShopTests
     [Fact]
     public void AFemalePlayerGetsHerRigAndDressesAndLongHairTakesOffShortHairAndTheEyesBlink()
     {
-        SignedIn("annasmith", 2);
+        Play.SignedIn("annasmith", 2);
         Click("guiButtonMyAvatar");
         Assert.True(Worn("avatarFemaleRIG") && !Worn("avatarMaleRIG") && Worn("longHair_1"));
         Assert.Contains("[btn_Dresses]", Click("btn_TORSO"));

@@ -15,17 +15,10 @@ public class CityTests
 {
     static MngrCity City => GameObject.Find("MngrCity").GetComponent<MngrCity>();
 
-    static void Arrive()
-    {
-        Play.Fresh();
-        Play.Account("tomsmith", "secret123");
-        Play.SignIn("tomsmith", "secret123");
-    }
-
     [Fact]
     public void ArrivingShowsTheProfileJoinsTheLobbyAndKeepsTheCountsCurrent()
     {
-        Arrive();
+        Play.SignedIn();
         var sent = new List<string>();
         SmartFoxConnection.Connection.AddLogListener(LogLevel.DEBUG, e => sent.Add((string)e.Params["message"]));
         var ann = Play.Other("annsmith");
@@ -58,7 +51,7 @@ public class CityTests
     [Fact]
     public void AVenueTapOpensTheRoomSelectorAndARoomLoadsTheLocation()
     {
-        Arrive();
+        Play.SignedIn();
         var ann = Play.Other("annsmith");
 
         string opened = Host.Tap("Collider_Casino");
@@ -77,7 +70,7 @@ public class CityTests
     [Fact]
     public void ADragIsNoTapAndAnOpenPanelKeepsTheMapStill()
     {
-        Arrive();
+        Play.SignedIn();
         var v = City.v;
 
         Assert.DoesNotContain("guiPanelRoomName", Host.Drag("Collider_Pub", 300, 0));
@@ -97,7 +90,7 @@ public class CityTests
     [Fact]
     public void ADragPansTheMapAndTheEdgesHoldTheViewOnTheBoundary()
     {
-        Arrive();
+        Play.SignedIn();
         var camera = City.v.inGameCam;
         var boundary = GameObject.Find("Boundary").GetComponent<BoxCollider>().size * 0.5f;
 
@@ -119,7 +112,7 @@ public class CityTests
     [Fact]
     public void TheWheelZoomsBySteadyStepsBetweenItsBounds()
     {
-        Arrive();
+        Play.SignedIn();
         var camera = City.v.inGameCam;
         var sizes = new List<float>();
 
@@ -135,7 +128,7 @@ public class CityTests
     [Fact]
     public void ChangeUIPanelShowsExactlyOnePanelAndLeavesTheStateOnAnUnknownName()
     {
-        Arrive();
+        Play.SignedIn();
         var city = City;
         var panels = new[] { city.g.guiPanelRoomSelector, city.g.guiPanelIAP, city.a.guiPanelAvatarCustomize, city.a.guiPanelAvatarWindow,
             city.s.guiPanelShop, city.g.guiPanelMainButtons, city.g.guiPanelMessenger };
@@ -156,7 +149,7 @@ public class CityTests
     [Fact]
     public void ABuyButtonShowsBuyingThenTheStoresAnswer()
     {
-        Arrive();
+        Play.SignedIn();
         string Message(string key) => "uiIAP_HeaderMessage: " + MyLocale.GetText("uiIAP_Header_" + key);
 
         Assert.Contains("[uiIAP_btnBuy_Tier5]", Host.Click("guiButtonCash"));
@@ -179,7 +172,7 @@ public class CityTests
     [Fact]
     public void AFriendReloadMessageFromAnotherUserReloadsTheFriendList()
     {
-        Arrive();
+        Play.SignedIn();
         MyGeneralVarsContainer.FriendList.Clear(); // left by an earlier world: an empty list is read as no change
         Play.Account("annsmith", "secret123", 2);
         var ann = Play.Other("annsmith");

@@ -34,8 +34,6 @@ public class FriendsMailTests
         return other;
     }
 
-    static void Pump(SmartFox other, System.Func<bool> condition) => Play.Until(() => { other.ProcessEvents(); return condition(); });
-
     /// <summary>The other player drops tom: on the web, then with the notice to tom's game.</summary>
     static void Unfriend(SmartFox other, string name)
     {
@@ -105,7 +103,7 @@ public class FriendsMailTests
         Play.Until(() => !Host.Show().Contains("annasmith") && !Host.Show().Contains("ui_RequestHeader"));
 
         Assert.Contains("friendNickName: bobjones", Host.Show());
-        Pump(anna, () => told.Contains("#f~r*r"));
+        Play.Until(anna, () => told.Contains("#f~r*r"));
         Assert.Equal("e", Web("uty_FLRead", Anna));
         Assert.DoesNotContain(Anna, Web("uty_FLRead", Tom));
         Play.Until(() => !SmartFoxConnection.Connection.BuddyManager.ContainsBuddy(Anna));

@@ -56,6 +56,17 @@ public static class Play
         Assert.Contains("x=\"1\"", answer);
     }
 
+    /// <summary>A fresh world with an account of that name (gender 1 male, 2 female), signed in and in the city.</summary>
+    public static void SignedIn(string name = "tomsmith", int gender = 1)
+    {
+        Fresh();
+        Account(name, "secret123", gender);
+        SignIn(name, "secret123");
+    }
+
+    /// <summary>Runs frames, the client taking in what came to it, until the condition holds.</summary>
+    public static void Until(SmartFox client, Func<bool> condition) => Until(() => { client.ProcessEvents(); return condition(); });
+
     /// <summary>Signs in through the sign-in screen and waits for the city.</summary>
     public static void SignIn(string name, string password)
     {
@@ -95,9 +106,9 @@ public static class Play
         string address = Web("uty_GetSIP", new Dictionary<string, string> { ["l"] = "en" });
         var other = new SmartFox(false);
         other.Connect("127.0.0.1", int.Parse(Regex.Match(address, "p=\"(\\d+)\"").Groups[1].Value));
-        Until(() => { other.ProcessEvents(); return other.IsConnected; });
+        Until(other, () => other.IsConnected);
         other.Send(new LoginRequest(name, "", Host.Zone));
-        Until(() => { other.ProcessEvents(); return other.MySelf != null; });
+        Until(other, () => other.MySelf != null);
         return other;
     }
 

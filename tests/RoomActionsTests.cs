@@ -109,7 +109,7 @@ public class RoomActionsTests
     {
         var (_, other, heard) = EnterWithOther();
         AskFriends("annajones");
-        Play.Until(() => Pump(other) && heard.Count == 1);
+        Play.Until(other, () => heard.Count == 1);
         Assert.Equal("#f~r*", heard[0]);
 
         // annajones turns it down and asks herself: the answer shows first, the request after it.
@@ -123,14 +123,14 @@ public class RoomActionsTests
         Host.Click("uiButton_RequestOK");
         Assert.Contains(Message("annajones", "MSGR_FriendRequestInvite"), Host.Show());
         Host.Click("uiButton_RequestYes");
-        Play.Until(() => Pump(other) && heard.Count == 2 && MyGeneralVarsContainer.FriendList.Values.Any(f => f.myName == "annajones"));
+        Play.Until(other, () => heard.Count == 2 && MyGeneralVarsContainer.FriendList.Values.Any(f => f.myName == "annajones"));
         Assert.Equal("#f~r*a", heard[1]);
         Assert.DoesNotContain("ui_RequestMessage", Host.Show());
 
         Send(other, "#f~r*");
         Play.Until(() => Host.Show().Contains("[uiButton_RequestNo]"));
         Host.Click("uiButton_RequestNo");
-        Play.Until(() => Pump(other) && heard.Count == 3);
+        Play.Until(other, () => heard.Count == 3);
         Assert.Equal("#f~r*x", heard[2]);
 
         Send(other, "#f~r*a");
@@ -142,7 +142,7 @@ public class RoomActionsTests
     {
         var (_, other, heard) = EnterWithOther();
         AskFriends("annajones");
-        Play.Until(() => Pump(other) && heard.Count == 1);
+        Play.Until(other, () => heard.Count == 1);
 
         AskFriends("annajones");
         Host.Wait(1);
@@ -156,10 +156,8 @@ public class RoomActionsTests
     /// </summary>
     static (MngrLocation, SmartFox, List<string>) EnterWithOther()
     {
-        Play.Fresh();
-        Play.Account("tomsmith", "secret123");
+        Play.SignedIn();
         Play.Account("annajones", "secret123", 2);
-        Play.SignIn("tomsmith", "secret123");
         var location = Play.EnterRoom();
         var other = Play.Other("annajones");
         var heard = new List<string>();

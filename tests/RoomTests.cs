@@ -13,10 +13,8 @@ public class RoomTests
 {
     static MngrLocation EnterAsTom()
     {
-        Play.Fresh();
-        Play.Account("tomsmith", "secret123");
+        Play.SignedIn();
         Play.Account("annasmith", "secret123", 2);
-        Play.SignIn("tomsmith", "secret123");
         return Play.EnterRoom();
     }
 

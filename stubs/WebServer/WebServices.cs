@@ -223,7 +223,7 @@ namespace WebServer
             if (name.Length < 6 || name.Length > 20) return 2;
             if (!char.IsAsciiLetter(name[0])) return 5;
             if (Blocked.Any(word => name.Contains(word, StringComparison.OrdinalIgnoreCase))) return 4;
-            if (accounts.Any(account => account.Name.Equals(name, StringComparison.OrdinalIgnoreCase))) return 3;
+            if (AccountByName(name) != null) return 3;
             return 0;
         }
 
@@ -263,7 +263,7 @@ namespace WebServer
 
         string SignIn(string name, string password)
         {
-            Account account = accounts.Find(known => known.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            Account account = AccountByName(name);
             if (account == null || account.Password != password)
             {
                 throw new Refused(401, "wrong login or password");
@@ -307,7 +307,7 @@ namespace WebServer
 
         string AddFriend(Account me, string name)
         {
-            Account friend = accounts.Find(known => known.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            Account friend = AccountByName(name);
             if (friend == null || friend == me)
             {
                 throw new Refused(404, "no such player");
@@ -343,6 +343,8 @@ namespace WebServer
                 && ((message.To == me && !message.GoneFromRecipient) || (message.From == me && !message.GoneFromSender)))
                 ?? throw new Refused(404, "no such message");
         }
+
+        Account AccountByName(string name) => accounts.Find(account => account.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
 
         Account AccountById(int id)
         {
