@@ -37,6 +37,7 @@ public static partial class Host
         if (!string.IsNullOrEmpty(EngineHost.WebUrl)) return "Playing in the world at " + EngineHost.WebUrl + "\n";
         game = new GameServer(0, Zone, RoomNames());
         web = new WebServices(0, "127.0.0.1", game.Port, Zone);
+        game.PasswordCheck = web.PasswordMatches;
         Environment.SetEnvironmentVariable("GAME_WEB_URL", EngineHost.WebUrl = web.Url);
         return $"Game server stand-in on 127.0.0.1:{game.Port}, web services stand-in at {web.Url}\n" +
             $"A second player: GAME_WEB_URL={web.Url} PLAYERPREFS_FILE=player2.prefs dotnet run --project example\n";

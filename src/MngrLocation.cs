@@ -259,8 +259,7 @@ public class MngrLocation : MonoBehaviour {
 		if (tmpAccepted) {
 			// The sender must still be known to the user manager here; the name is looked up now,
 			// before the coroutine starts.
-			StartCoroutine(AddFriends(smartFox.UserManager.GetUserById(tmpID).Name)); //friends UI
-			smartFox.Send( new PrivateMessageRequest("#f~r*a", tmpID) );
+			StartCoroutine(AddFriends(smartFox.UserManager.GetUserById(tmpID).Name, tmpID)); //friends UI
 		} else {
 			smartFox.Send( new PrivateMessageRequest("#f~r*x", tmpID) );
 		}
@@ -516,7 +515,7 @@ public class MngrLocation : MonoBehaviour {
 		}
 	}
 	
-	IEnumerator AddFriends(string tmpNickname) {
+	IEnumerator AddFriends(string tmpNickname, int tmpID) {
 		WWWForm myForm = new WWWForm();
 		myForm.AddField("n",tmpNickname);
 		WWW www = new WWW("https://www.game-host.example/acon/uty_FAdd.php?I=" + LoginCredentials.sessionID, myForm);
@@ -525,6 +524,7 @@ public class MngrLocation : MonoBehaviour {
 			Debug.Log("Reading AddFriends Data... : " + www.text);
 			// The friends list reloads only when the server answers exactly "OK".
 			if (www.text == "OK") {
+				smartFox.Send( new PrivateMessageRequest("#f~r*a", tmpID) ); // the asker reloads its list on this notice
 				f.ReLoadFriends();
 				yield return null;
 			}

@@ -134,6 +134,7 @@ public class ShopPanelClass : MonoBehaviour
         currentMenuLevel = 0;
         currentMenuSubLevel = 0;
         currentMenuCategory = "Select Category:";
+        this.clothForColorCategory = 0; this.clothForColorSubCategory = 0; this.clothForColorItemID = 0; this.clothForColorItemStyle = 0;
 
         this.PopulateScrollContainer();
 

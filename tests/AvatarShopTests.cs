@@ -113,6 +113,14 @@ public class AvatarShopTests
     }
 
     [Fact]
+    public void TheShopClosedWhileAColourListShowsOpensAgainOnItsCategories()
+    {
+        Play.SignedIn();
+        Click("guiButtonShop", "btn_HAIR", "btn_Short Hair", "btn_2_1_2_1", "guiButtonCloseShop", "guiButtonShop");
+        Assert.Contains("+ [btn_T-Shirts]", Click("btn_TORSO"));
+    }
+
+    [Fact]
     public void PurchaseRefusalsShowTheirMessagesAndTakeNothing()
     {
         Play.SignedIn();

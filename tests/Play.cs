@@ -49,12 +49,10 @@ public static class Play
     }
 
     /// <summary>Makes an account on the web stand-in (gender 1 male, 2 female).</summary>
-    public static void Account(string name, string password, int gender = 1)
-    {
-        string answer = Web("uty_RegX", new Dictionary<string, string>
-            { ["g"] = gender.ToString(), ["u"] = name, ["p"] = password, ["e"] = name + "@example.org", ["l"] = "en" });
-        Assert.Contains("x=\"1\"", answer);
-    }
+    public static void Account(string name, string password, int gender = 1) => Assert.Contains("x=\"1\"", Register(name, password, gender));
+
+    static string Register(string name, string password, int gender) => Web("uty_RegX", new Dictionary<string, string>
+        { ["g"] = gender.ToString(), ["u"] = name, ["p"] = password, ["e"] = name + "@example.org", ["l"] = "en" });
 
     /// <summary>A fresh world with an account of that name (gender 1 male, 2 female), signed in and in the city.</summary>
     public static void SignedIn(string name = "tomsmith", int gender = 1)
@@ -107,7 +105,8 @@ public static class Play
         var other = new SmartFox(false);
         other.Connect("127.0.0.1", int.Parse(Regex.Match(address, "p=\"(\\d+)\"").Groups[1].Value));
         Until(other, () => other.IsConnected);
-        other.Send(new LoginRequest(name, "", Host.Zone));
+        Register(name, "secret123", 1); // the game server lets in only an account's password; a name already taken keeps its own
+        other.Send(new LoginRequest(name, "secret123", Host.Zone));
         Until(other, () => other.MySelf != null);
         return other;
     }

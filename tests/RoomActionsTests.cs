@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities;
@@ -122,7 +124,13 @@ public class RoomActionsTests
         Assert.DoesNotContain("uiButton_RequestYes", Host.Show());
         Host.Click("uiButton_RequestOK");
         Assert.Contains(Message("annajones", "MSGR_FriendRequestInvite"), Host.Show());
-        Host.Click("uiButton_RequestYes");
+        using (HoldWeb())
+        {
+            Host.Click("uiButton_RequestYes");
+            Host.Wait(0.5f);
+            Pump(other);
+            Assert.Single(heard); // the acceptance goes out only once the web has stored the friendship
+        }
         Play.Until(other, () => heard.Count == 2 && MyGeneralVarsContainer.FriendList.Values.Any(f => f.myName == "annajones"));
         Assert.Equal("#f~r*a", heard[1]);
         Assert.DoesNotContain("ui_RequestMessage", Host.Show());
@@ -169,6 +177,29 @@ public class RoomActionsTests
         Play.Set(other, ("i", "2"), ("t", "home_30_30"), ("a", 0), ("r", 0.0), ("g", 2), ("m", 1));
         Play.Until(() => GameObject.Find("annajones") != null);
         return (location, other, heard);
+    }
+
+    /// <summary>
+    /// Holds the web services stand-in, which answers one request at a time, on a request whose body has not all
+    /// come, so that the game's web calls wait; disposing sends the rest.
+    /// </summary>
+    static IDisposable HoldWeb()
+    {
+        var tcp = new TcpClient("127.0.0.1", new Uri(EngineHost.WebUrl).Port);
+        var stream = tcp.GetStream();
+        stream.Write(Encoding.ASCII.GetBytes("POST /acon/uty_GetSIP.php HTTP/1.1\r\nHost: 127.0.0.1\r\nContent-Length: 4\r\n\r\nl="));
+        Host.Wait(0.2f);
+        return new Release(() =>
+        {
+            stream.Write(Encoding.ASCII.GetBytes("en"));
+            stream.ReadByte();
+            tcp.Dispose();
+        });
+    }
+
+    sealed class Release(Action release) : IDisposable
+    {
+        public void Dispose() => release();
     }
 
     static void Send(SmartFox client, string message) =>

@@ -70,8 +70,12 @@ public class SignInTests
         Assert.Contains("[uiButtonLogin]", Host.Show());
 
         Play.Login("annalee2", "wrongpass");
-        Play.Until(() => Host.Show().Contains("StatusField: Session Connection Error!"));
+        Play.Until(() => Host.Show().Contains("StatusField: Login error: Wrong user name or password"));
         Assert.Equal("SceneLogin", Host.Scene);
+
+        Host.Type("uiFieldPassword", "secret123"); // the retry in the same run reaches the city
+        Host.Click("uiButtonLogin");
+        Play.Until(() => Host.Scene == "SceneCity");
     }
 
     [Fact]

@@ -42,6 +42,9 @@ namespace Sfs2X.Server
 		public int Port { get; }
 		public string Zone { get; }
 
+		// Whether a user name and password match an account; when set, a login that does not match is refused.
+		public Func<string, string, bool> PasswordCheck { get; set; }
+
 		// Closes every connection; each client then raises CONNECTION_LOST.
 		public void Stop()
 		{
@@ -106,7 +109,7 @@ namespace Sfs2X.Server
 			switch (type)
 			{
 				case "login":
-					Login(session, name, (string)request["zone"]);
+					Login(session, name, (string)request["password"], (string)request["zone"]);
 					break;
 				case "join":
 					Join(session, name, (int)request["leave"]);
@@ -165,13 +168,15 @@ namespace Sfs2X.Server
 			// "extension" (the scripts' keep-alive ping) needs no answer.
 		}
 
-		private void Login(Session session, string name, string zone)
+		private void Login(Session session, string name, string password, string zone)
 		{
-			string error = zone != Zone ? "The zone " + zone + " does not exist"
-				: sessions.Any(other => other.Name == name) ? name + " is already logged in" : null;
-			if (error != null)
+			int code = zone != Zone ? 1 : PasswordCheck != null && !PasswordCheck(name, password) ? 3
+				: sessions.Any(other => other.Name == name) ? 2 : 0;
+			if (code != 0)
 			{
-				Send(session, new JsonObject { ["e"] = SFSEvent.LOGIN_ERROR, ["errorMessage"] = error, ["errorCode"] = zone != Zone ? 1 : 2 });
+				string error = code == 1 ? "The zone " + zone + " does not exist"
+					: code == 3 ? "Wrong user name or password" : name + " is already logged in";
+				Send(session, new JsonObject { ["e"] = SFSEvent.LOGIN_ERROR, ["errorMessage"] = error, ["errorCode"] = code });
 				return;
 			}
 			session.Id = ++lastUserId;

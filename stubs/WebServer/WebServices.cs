@@ -71,7 +71,7 @@ namespace WebServer
             listener.Close();
         }
 
-        // Requests are answered one at a time on this thread, which alone touches the state.
+        // Requests are answered one at a time on this thread, under the lock that PasswordMatches also takes.
         void Serve()
         {
             while (true)
@@ -87,7 +87,7 @@ namespace WebServer
                 }
                 try
                 {
-                    Reply(context);
+                    lock (accounts) Reply(context);
                 }
                 catch (Exception e) when (e is HttpListenerException || stopping)
                 {
@@ -342,6 +342,12 @@ namespace WebServer
             return messages.Find(message => message.Id == id
                 && ((message.To == me && !message.GoneFromRecipient) || (message.From == me && !message.GoneFromSender)))
                 ?? throw new Refused(404, "no such message");
+        }
+
+        /// <summary>Whether an account of that name has that password (the game server stand-in checks logins with it).</summary>
+        public bool PasswordMatches(string name, string password)
+        {
+            lock (accounts) return AccountByName(name)?.Password == password;
         }
 
         Account AccountByName(string name) => accounts.Find(account => account.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
