@@ -124,13 +124,13 @@ public class RoomActionsTests
         Assert.DoesNotContain("uiButton_RequestYes", Host.Show());
         Host.Click("uiButton_RequestOK");
         Assert.Contains(Message("annajones", "MSGR_FriendRequestInvite"), Host.Show());
-        using (HoldWeb())
+        WhileTheWebWaits(() =>
         {
             Host.Click("uiButton_RequestYes");
             Host.Wait(0.5f);
             Pump(other);
             Assert.Single(heard); // the acceptance goes out only once the web has stored the friendship
-        }
+        });
         Play.Until(other, () => heard.Count == 2 && MyGeneralVarsContainer.FriendList.Values.Any(f => f.myName == "annajones"));
         Assert.Equal("#f~r*a", heard[1]);
         Assert.DoesNotContain("ui_RequestMessage", Host.Show());
@@ -180,26 +180,24 @@ public class RoomActionsTests
     }
 
     /// <summary>
-    /// Holds the web services stand-in, which answers one request at a time, on a request whose body has not all
-    /// come, so that the game's web calls wait; disposing sends the rest.
+    /// Runs the action while the web services stand-in, which answers one request at a time, is held on a request
+    /// whose body has not all come, so that the game's web calls wait; then sends the rest.
     /// </summary>
-    static IDisposable HoldWeb()
+    static void WhileTheWebWaits(Action action)
     {
-        var tcp = new TcpClient("127.0.0.1", new Uri(EngineHost.WebUrl).Port);
+        using var tcp = new TcpClient("127.0.0.1", new Uri(EngineHost.WebUrl).Port);
         var stream = tcp.GetStream();
         stream.Write(Encoding.ASCII.GetBytes("POST /acon/uty_GetSIP.php HTTP/1.1\r\nHost: 127.0.0.1\r\nContent-Length: 4\r\n\r\nl="));
         Host.Wait(0.2f);
-        return new Release(() =>
+        try
+        {
+            action();
+        }
+        finally
         {
             stream.Write(Encoding.ASCII.GetBytes("en"));
             stream.ReadByte();
-            tcp.Dispose();
-        });
-    }
-
-    sealed class Release(Action release) : IDisposable
-    {
-        public void Dispose() => release();
+        }
     }
 
     static void Send(SmartFox client, string message) =>

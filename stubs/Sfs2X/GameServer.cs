@@ -170,12 +170,11 @@ namespace Sfs2X.Server
 
 		private void Login(Session session, string name, string password, string zone)
 		{
-			int code = zone != Zone ? 1 : PasswordCheck != null && !PasswordCheck(name, password) ? 3
-				: sessions.Any(other => other.Name == name) ? 2 : 0;
-			if (code != 0)
+			var (code, error) = zone != Zone ? (1, "The zone " + zone + " does not exist")
+				: PasswordCheck != null && !PasswordCheck(name, password) ? (3, "Wrong user name or password")
+				: sessions.Any(other => other.Name == name) ? (2, name + " is already logged in") : (0, null);
+			if (error != null)
 			{
-				string error = code == 1 ? "The zone " + zone + " does not exist"
-					: code == 3 ? "Wrong user name or password" : name + " is already logged in";
 				Send(session, new JsonObject { ["e"] = SFSEvent.LOGIN_ERROR, ["errorMessage"] = error, ["errorCode"] = code });
 				return;
 			}
