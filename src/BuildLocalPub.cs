@@ -234,13 +234,17 @@ public class BuildLocalPub : MonoBehaviour
         {
             if (f.sharedMesh == null) continue;
 
-            // create a combine instance for this mesh
-            var ci = new CombineInstance();
-            ci.mesh = f.sharedMesh;
-            ci.transform = myMatrix * f.transform.localToWorldMatrix;
-            // Keyed by the renderer's first material only; each mesh joins the group of that
-            // material.
-            combineMap[f.GetComponent<Renderer>().sharedMaterial].Add(ci);
+            // create a combine instance for each submesh of this mesh
+            for (int subMeshIndex = 0; subMeshIndex < f.sharedMesh.subMeshCount; subMeshIndex++)
+            {
+                var ci = new CombineInstance();
+                ci.mesh = f.sharedMesh;
+                ci.subMeshIndex = subMeshIndex;
+                ci.transform = myMatrix * f.transform.localToWorldMatrix;
+                // Keyed by the material of the submesh's own slot; each submesh joins the group of
+                // that material.
+                combineMap[f.GetComponent<Renderer>().sharedMaterials[subMeshIndex]].Add(ci);
+            }
 
             // disable original mesh
             f.GetComponent<Renderer>().enabled = false;

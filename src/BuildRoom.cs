@@ -180,11 +180,15 @@ public class BuildRoom : MonoBehaviour
         {
             if (f.sharedMesh == null) continue;
 
-            // create a combine instance for this mesh
-            var ci = new CombineInstance();
-            ci.mesh = f.sharedMesh;
-            ci.transform = myMatrix * f.transform.localToWorldMatrix;
-            combineMap[f.GetComponent<Renderer>().sharedMaterial].Add(ci);
+            // create a combine instance for each submesh of this mesh
+            for (int subMeshIndex = 0; subMeshIndex < f.sharedMesh.subMeshCount; subMeshIndex++)
+            {
+                var ci = new CombineInstance();
+                ci.mesh = f.sharedMesh;
+                ci.subMeshIndex = subMeshIndex;
+                ci.transform = myMatrix * f.transform.localToWorldMatrix;
+                combineMap[f.GetComponent<Renderer>().sharedMaterials[subMeshIndex]].Add(ci);
+            }
 
             // disable original mesh
             f.GetComponent<Renderer>().enabled = false;

@@ -71,15 +71,17 @@ public class MeshCombiner : MonoBehaviour {
 			if( meshFilter.sharedMesh == null )
 				continue;
 			
-			CombineInstance combineInstance;
-			
-			combineInstance = new CombineInstance();
-			combineInstance.mesh = meshFilter.sharedMesh;
-			combineInstance.transform = myTransform * meshFilter.transform.localToWorldMatrix;
+			for( int subMeshIndex = 0; subMeshIndex < meshFilter.sharedMesh.subMeshCount; subMeshIndex++ ) {
+				CombineInstance combineInstance;
 				
-			// Only the first shared material is used as the key; a renderer whose first material
-			// is null throws here.
-			combineInstanceArrays[meshFilter.GetComponent<Renderer>().sharedMaterial].Add( combineInstance );
+				combineInstance = new CombineInstance();
+				combineInstance.mesh = meshFilter.sharedMesh;
+				combineInstance.subMeshIndex = subMeshIndex;
+				combineInstance.transform = myTransform * meshFilter.transform.localToWorldMatrix;
+					
+				// Each submesh joins the group of its own material slot; a null slot throws here.
+				combineInstanceArrays[meshFilter.GetComponent<Renderer>().sharedMaterials[subMeshIndex]].Add( combineInstance );
+			}
 			// The source renderers are hidden rather than destroyed, so the originals remain in
 			// the scene.
 			meshFilter.GetComponent<Renderer>().enabled = false;

@@ -19,7 +19,7 @@ public class ComponentsTests
         EngineHost.Step();
     }
 
-    static void Part(Transform parent, string name, Vector3 position, Material material, params Vector3[] vertices)
+    static GameObject Part(Transform parent, string name, Vector3 position, Material material, params Vector3[] vertices)
     {
         var part = new GameObject(name);
         part.transform.SetParent(parent, false);
@@ -27,6 +27,14 @@ public class ComponentsTests
         var mesh = part.AddComponent<MeshFilter>().sharedMesh = EngineHost.RegisterAsset<Mesh>(name);
         mesh.vertices = vertices;
         part.AddComponent<MeshRenderer>().material = material;
+        return part;
+    }
+
+    /// <summary>Gives the part's mesh a second submesh, drawn with the second material.</summary>
+    static void SecondSubmesh(GameObject part, Material material)
+    {
+        part.GetComponent<MeshFilter>().sharedMesh.subMeshCount = 2;
+        part.GetComponent<MeshRenderer>().sharedMaterials = new[] { part.GetComponent<MeshRenderer>().material, material };
     }
 
     static Transform[] Children(Transform parent) => parent.GetComponentsInChildren<Transform>().Where(c => c.parent == parent).ToArray();
@@ -64,6 +72,7 @@ public class ComponentsTests
     {
         var red = EngineHost.RegisterAsset<Material>("red");
         var blue = EngineHost.RegisterAsset<Material>("blue");
+        var green = EngineHost.RegisterAsset<Material>("green");
         MeshCombiner combiner = null;
         Scene(() =>
         {
@@ -71,7 +80,7 @@ public class ComponentsTests
             combiner.myPrefab = EngineHost.Prefab("Model", g =>
             {
                 Part(g.transform, "Seat", Vector3.zero, red, Vector3.zero, Up, Right);
-                Part(g.transform, "Back", new Vector3(0, 1, 0), blue, Vector3.zero, Forward);
+                SecondSubmesh(Part(g.transform, "Back", new Vector3(0, 1, 0), blue, Vector3.zero, Forward), green);
             });
         });
         EngineHost.Step();
@@ -81,6 +90,7 @@ public class ComponentsTests
         Assert.All(copies, c => Assert.True(Mathf.Abs(c.position.x) <= 5 && Mathf.Abs(c.position.y) <= 5 && Mathf.Abs(c.position.z) <= 5));
         Assert.Equal(copies.SelectMany(c => new[] { c.position, c.position + Up, c.position + Right }), Vertices(combiner.transform, red));
         Assert.Equal(copies.SelectMany(c => new[] { c.position + Up, c.position + Up + Forward }), Vertices(combiner.transform, blue));
+        Assert.Equal(Vertices(combiner.transform, blue), Vertices(combiner.transform, green));
         Assert.All(copies.SelectMany(c => c.GetComponentsInChildren<MeshRenderer>()), r => Assert.False(r.enabled));
     }
 
@@ -88,6 +98,7 @@ public class ComponentsTests
     public void RoomBuildersMergeTheMeshesOfTheirChildren()
     {
         var grey = EngineHost.RegisterAsset<Material>("grey");
+        var white = EngineHost.RegisterAsset<Material>("white");
         BuildRoom room = null;
         BuildLocalPub pub = null;
         Scene(() =>
@@ -99,11 +110,12 @@ public class ComponentsTests
         {
             builder.transform.position = new Vector3(10, 0, 0);
             Part(builder.transform, "tile_a", new Vector3(1, 0, 0), grey, Vector3.zero, Up);
-            Part(builder.transform, "tile_b", new Vector3(2, 0, 3), grey, Vector3.zero);
+            SecondSubmesh(Part(builder.transform, "tile_b", new Vector3(2, 0, 3), grey, Vector3.zero), white);
 
             combine();
 
             Assert.Equal(new[] { new Vector3(1, 0, 0), new Vector3(1, 1, 0), new Vector3(2, 0, 3) }, Vertices(builder.transform, grey));
+            Assert.Equal(new[] { new Vector3(2, 0, 3) }, Vertices(builder.transform, white));
             Assert.All(Children(builder.transform).Where(c => c.name.StartsWith("tile")), c => Assert.False(c.GetComponent<MeshRenderer>().enabled));
         }
     }

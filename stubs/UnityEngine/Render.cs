@@ -10,7 +10,8 @@ namespace UnityEngine
         [SerializeField] Material[] m_Materials = new Material[1];
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Material[] sharedMaterials => (Material[])m_Materials.Clone();
+        /// <summary>One material slot for each submesh of the object's mesh.</summary>
+        public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])value.Clone(); }
         public Material sharedMaterial => m_Materials.Length > 0 ? m_Materials[0] : null;
 
         /// <summary>The first material slot.</summary>
@@ -74,7 +75,13 @@ namespace UnityEngine
 
         public Vector3[] vertices { get; set; } = new Vector3[0];
 
-        /// <summary>Replaces the vertices with those of each instance's mesh, moved by its matrix when useMatrices is set.</summary>
+        /// <summary>The parts drawn each with its own material slot; they share the vertices (no triangles are held).</summary>
+        public int subMeshCount { get; set; } = 1;
+
+        /// <summary>
+        /// Replaces the vertices with those of each instance's mesh, moved by its matrix when useMatrices is set; with no
+        /// triangles held, an instance of any submesh brings all its mesh's vertices.
+        /// </summary>
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
             var joined = new List<Vector3>();
@@ -87,6 +94,7 @@ namespace UnityEngine
     public struct CombineInstance
     {
         public Mesh mesh;
+        public int subMeshIndex;
         public Matrix4x4 transform;
     }
 
