@@ -159,9 +159,13 @@ public	class MyAvatarDescriptions : MonoBehaviour {
 
 	public	static	IDictionary GetDescriptionNr(int tDescr) {
 
-		// Only description one is returned; every other number gives null.
+		// Numbers other than one to four give null.
 		if(tDescr == 1)	return myAvtrDescr1;
+		if(tDescr == 2)	return myAvtrDescr2;
+		if(tDescr == 3)	return myAvtrDescr3;
+		if(tDescr == 4)	return myAvtrDescr4;
 
+		Debug.LogError("GetDescriptionNr - description not found!");
 		return null;
 	}
 

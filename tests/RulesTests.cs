@@ -13,6 +13,10 @@ public class RulesTests
 
         Assert.Equal("4.2.12.3.1", item);
         Assert.Equal(new[] { 4, 2, 12, 3, 1 }, MultiPurposeFunctions.SplitClothesArrayString(item));
+
+        MyAvatarDescriptions.AddItemToDescription(2, new ClothesItem(5, 1, 2, 1, 0));
+        Assert.Equal("5.1.2.1.0", MyAvatarDescriptions.GetItemFromDescriptionAsString(2, "myAvatarShoes"));
+        Assert.Same(MyAvatarDescriptions.GetItemFromDescription(2, "myAvatarShoes"), MyAvatarDescriptions.GetDescriptionNr(2)["myAvatarShoes"]);
     }
 
     [Fact]
