@@ -44,9 +44,9 @@ public	class AvatarInPanelDragRotate : MonoBehaviour {
 				}
 
 				if(Input.touches[0].phase == TouchPhase.Ended) {
-					// Touch release clears isDragging but keeps isDragAreaHit, unlike mouse
-					// release.
+					// Touch release clears both, as mouse release does.
 					isDragging = false;
+					isDragAreaHit = false;
 					return;
 				}
 			}

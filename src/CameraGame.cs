@@ -213,7 +213,7 @@ public class CameraGame : MonoBehaviour {
        MngrLocationClass.RotateAvatar(myAvatar.transform.rotation.eulerAngles.y, MngrLocationClass.GetMySFSID());
       }
      }
-     else if(Input.touches[0].phase == TouchPhase.Moved)
+     else if(Input.touches[0].phase == TouchPhase.Moved && !isUIclicked)
      {
       if(!isDragSetUp)
       {

@@ -192,7 +192,7 @@ public class MyAvatarPanelClass : MonoBehaviour {
 	/// Posts the skin tone under the form fields "s" and "i" for the given description number. The
 	/// session id goes in the query string.
 	/// </summary>
-	IEnumerator SaveSkinToDB(int tDescr, int tSkin) {
+	public IEnumerator SaveSkinToDB(int tDescr, int tSkin) {
 
 		WWWForm myForm = new WWWForm ();
 		myForm.AddField ("s", tSkin.ToString());

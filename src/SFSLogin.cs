@@ -23,6 +23,7 @@ public class SFSLogin : MonoBehaviour {
 	private int 		isConnecting 	= 0;
 	private bool 		isJoining = false;
 	private bool		isIPReceived = false;
+	private bool		isLoggingIn = false;
 	private string 		zone = "null";
 	public static string sessionId;
 
@@ -129,13 +130,13 @@ public class SFSLogin : MonoBehaviour {
 
 		if (smartFox.IsConnected) {
 			if (!isJoining) {
-				uiButtonLogin.gameObject.SetActive (true);
+				uiButtonLogin.gameObject.SetActive (!isLoggingIn);
 			} else {
 				isJoining = false;
 				uiButtonLogin.gameObject.SetActive (false);
 				SmartFoxLogin ();
 			}
-		} else {
+		} else if (isConnecting == 2) {
 			isConnecting = 0;
 		}
 	} // FixedUpdate
@@ -143,6 +144,7 @@ public class SFSLogin : MonoBehaviour {
 	//LOGIN
 	void ActionClickedLogin() {
 		uiButtonLogin.gameObject.SetActive (false);
+		isLoggingIn = true;
 		username = uiFieldLogin.text;
 		password = uiFieldPassword.text;
 
@@ -179,6 +181,8 @@ public class SFSLogin : MonoBehaviour {
 			StatusField.text = "On smartFox Connection callback: success = " + success;
 		} else {
 			StatusField.text = "Connection callback got: " + success + " (error : <" + (string)evt.Params ["errorMessage"] + ">)";
+			isLoggingIn = false;
+			uiButtonLogin.gameObject.SetActive (true);
 			Debug.LogError ("On smartFox Connection callback got: " + success + " (error : <" + (string)evt.Params ["errorMessage"] + ">)");
 		}
 	} // OnConnection
@@ -320,6 +324,7 @@ public class SFSLogin : MonoBehaviour {
 			uiButtonRegNext.gameObject.SetActive (true);
 			uiButtonRegBack.gameObject.SetActive (false);
 			uiButtonRegComplete.gameObject.SetActive (false);
+			uiButtonClosePanelRegister.gameObject.SetActive (true);
 
 			RegisterProgressStep = 1;
 			SubHeaderProgress.gameObject.SetActive (true);
@@ -520,6 +525,8 @@ public class SFSLogin : MonoBehaviour {
 			uiPanelRegSubGender.SetActive (true);
 			uiButtonRegBack.gameObject.SetActive (false);
 			uiButtonRegNext.gameObject.SetActive (true);
+			uiButtonClosePanelRegister.gameObject.SetActive (true);
+			SubHeaderProgress.gameObject.SetActive (true);
 			RegisterProgressStep = 1;
 			DisplayProgressStep (RegisterProgressStep);
 			DisplayMessageWindow ("reg_error_creating_account");
@@ -791,6 +798,7 @@ public class SFSLogin : MonoBehaviour {
 			Debug.LogError ("RegistrationCheckEmail : " + www.error);
 			Debug.LogWarning (www.text);
 			Debug.LogWarning (www.responseHeaders);
+			SanityCheckRegistration (0, 0, 0, 0);
 		}
 		yield return null;
 	} // RegistrationFinalize
@@ -862,7 +870,7 @@ public class SFSLogin : MonoBehaviour {
 		WWW www = new WWW ("https://www.gameserver.example/acon/uty_SignIn.php", myForm);
 		yield return www;
 		// If no error, read www.text
-		if (String.IsNullOrEmpty (www.error)) {
+		if (String.IsNullOrEmpty (www.error) && www.text.Length >= 26) {
 			StatusField.text = "Connected!";
 			Debug.Log ("GetUserSession : session received");
 			LoginCredentials.sessionID = www.text.Substring(0,26);
@@ -1096,6 +1104,7 @@ public class SFSLogin : MonoBehaviour {
 										
 	// On login Error callback
 	void OnLoginError(BaseEvent evt) {
+		isLoggingIn = false;
 		uiButtonLogin.gameObject.SetActive (true);
 		StatusField.text = "Login error: " + evt.Params ["errorMessage"];
 		Debug.Log ("Login error: " + evt.Params ["errorMessage"]);

@@ -207,7 +207,7 @@ public class ShopPanelClass : MonoBehaviour
         var www = new WWW("https://api.avatar-shop.example/acon/uty_BuyC.php?I=" + LoginCredentials.sessionID, myForm);
         // Wait for download to complete
         yield return www;
-        // A network or HTTP error is only logged here, and no dialog message is opened for it.
+        // A network or HTTP error is logged and shown in the dialog message as its error code.
         if (string.IsNullOrEmpty(www.error))
         {//If error is empty > proceed
             Debug.Log("PurchaseItemDBCall returned : " + www.text);
@@ -223,6 +223,7 @@ public class ShopPanelClass : MonoBehaviour
             Debug.LogError("GetUserSession : " + www.error);
             Debug.LogWarning(www.text);
             Debug.LogWarning(www.responseHeaders);
+            DisplayPurchaseDialogMessage(www.error);
         }
     }
 
@@ -300,6 +301,12 @@ public class ShopPanelClass : MonoBehaviour
         //Change body colors
         Material tMat = Resources.Load("3DModels/AVATARS/" + this.gdC + "/BODY/" + this.gdS + "Body_1_mat_" + tmpSkinColor, typeof(Material)) as Material;
         apg.myBody.GetComponent<SkinnedMeshRenderer>().material = tMat;
+        // The skin goes into the description, and is saved, before the head below reads it.
+        if (saveToDB)
+        {
+            MyAvatarDescriptions.AddSkinToDescription(MyAvatarDescriptions.myAvtrDescrCurrent, tmpSkinColor);
+            StartCoroutine(gameObject.GetComponent<MyAvatarPanelClass>().SaveSkinToDB(MyAvatarDescriptions.myAvtrDescrCurrent, tmpSkinColor));
+        }
         //Also change head color - to default face.
         ClothesItem tmpItem = MyAvatarDescriptions.GetItemFromDescription(MyAvatarDescriptions.myAvtrDescrCurrent, "myAvatarHead");
         // The head is re-applied here because its material depends on the skin tone. It goes

@@ -82,6 +82,14 @@ public class AvatarShopTests
         Assert.Equal(167, parts.avatarFemaleRIG.transform.localEulerAngles.y, 1);
         Host.Drag("DragArea", 8, 0);
         Assert.Equal(167, parts.avatarMaleRIG.transform.localEulerAngles.y, 1);
+
+        // On a phone: a swipe on the model turns it; a later one that starts beside the model does not.
+        EngineHost.Platform = RuntimePlatform.Android;
+        var area = GameObject.Find("AvatarPreview").GetComponent<AvatarInPanelDragRotate>().avtrMenuCam.WorldToScreenPoint(GameObject.Find("DragArea").transform.position);
+        Play.Swipe(area, 100, 0);
+        Assert.Equal(142, parts.avatarMaleRIG.transform.localEulerAngles.y, 1);
+        Play.Swipe(new Vector3(20, area.y), 100, 0);
+        Assert.Equal(142, parts.avatarMaleRIG.transform.localEulerAngles.y, 1);
     }
 
     [Fact]
@@ -106,6 +114,12 @@ public class AvatarShopTests
         Play.Until(() => Line("confPurchasePrice") == null);
         Assert.Equal("[btn_2_1_3_1] Item: 2. 1. 3. 1. 0", Line("[btn_2_1_3_1]"));
         Assert.Equal("gui_PriceOwned_icon", Part("btn_2_1_3_1").GetComponent<ShopPanelButtonCategory>().priceIcon.sprite.name);
+
+        // A skin tone from the Faces menu colours the face too, and is kept.
+        Click("guiButtonBack", "guiButtonBack", "btn_HEAD", "btn_Faces", "guiSkinToneButtonColor3");
+        Assert.Equal("maleBody_1_mat_3", Material("body"));
+        Assert.Equal("maleHead_1_mat_3", Material("headModel_1"));
+        Play.Until(() => Saved('a') == "3");
         Assert.Contains("[guiButtonShop]", Click("guiButtonCloseShop"));
         Assert.Equal("guiCashValueText: 20", Line("guiCashValueText"));
         Assert.Equal("guiCoinsValueText: 300", Line("guiCoinsValueText"));
@@ -135,6 +149,12 @@ public class AvatarShopTests
         Play.Until(() => Line("confDialogMessageHeader") == "confDialogMessageHeader: Error Code: s=3");
         Click("confDialogMessageButtonOK");
         Assert.Equal("guiCashValueText: 25", Line("guiCashValueText"));
+        Assert.Null(Line("confPurchasePrice"));
+
+        LoginCredentials.sessionID = "expired"; // the web refuses the purchase with an error status
+        Click("btn_2_1_3_1", "btn_2_1_3_1", "confPurchaseBTN_Buy");
+        Play.Until(() => Line("confDialogMessageHeader") == "confDialogMessageHeader: Error Code: 401 Unauthorized");
+        Click("confDialogMessageButtonOK");
         Assert.Null(Line("confPurchasePrice"));
     }
 

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.RegularExpressions;
 using Sfs2X;
 using Sfs2X.Entities.Variables;
@@ -72,13 +73,10 @@ public static class Play
         Until(() => Host.Scene == "SceneCity" && Host.Show().Contains("guiCashValueText"));
     }
 
-    /// <summary>Once the game server's address is in, fills in the sign-in panel and clicks its sign-in button.</summary>
+    /// <summary>Once the sign-in screen has started, fills in the sign-in panel and clicks its sign-in button.</summary>
     public static void Login(string name, string password)
     {
-        // A sign-in clicked before the game server's address is in is dropped, as the script is written.
-        var login = GameObject.Find("SFSLogin").GetComponent<SFSLogin>();
-        var received = typeof(SFSLogin).GetField("isIPReceived", BindingFlags.NonPublic | BindingFlags.Instance);
-        Until(() => (bool)received.GetValue(login));
+        Until(() => Host.Show().Contains("GameVersionField"));
         Host.Click("uiButtonSignIn");
         Host.Type("uiFieldLogin", name);
         Host.Type("uiFieldPassword", password);
@@ -109,6 +107,54 @@ public static class Play
         other.Send(new LoginRequest(name, "secret123", Host.Zone));
         Until(other, () => other.MySelf != null);
         return other;
+    }
+
+    /// <summary>
+    /// Runs the action while the web services stand-in, which answers one request at a time, is held on a request
+    /// whose body has not all come, so that the game's web calls wait; then sends the rest.
+    /// </summary>
+    public static void WhileTheWebWaits(Action action)
+    {
+        using var tcp = new TcpClient("127.0.0.1", new Uri(EngineHost.WebUrl).Port);
+        var stream = tcp.GetStream();
+        stream.Write(Encoding.ASCII.GetBytes("POST /acon/uty_GetSIP.php HTTP/1.1\r\nHost: 127.0.0.1\r\nContent-Length: 4\r\n\r\nl="));
+        Host.Wait(0.2f);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            stream.Write(Encoding.ASCII.GetBytes("en"));
+            stream.ReadByte();
+        }
+    }
+
+    /// <summary>A port on 127.0.0.1 that nothing listens on.</summary>
+    public static int ClosedPort()
+    {
+        var probe = new TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    /// <summary>On a touch screen: a finger down at the point (pixels from the bottom left), moved by dx, dy over ten frames, then up for a frame.</summary>
+    public static void Swipe(Vector3 from, float dx, float dy, bool overInterface = false)
+    {
+        EngineHost.PointerOverUI = overInterface;
+        Touch(from, TouchPhase.Began);
+        for (int i = 1; i <= 10; i++) Touch(from + new Vector3(dx, dy) * (i / 10f), TouchPhase.Moved);
+        Touch(from + new Vector3(dx, dy), TouchPhase.Ended);
+        EngineHost.PointerOverUI = false;
+        Host.Frame();
+    }
+
+    static void Touch(Vector3 at, TouchPhase phase)
+    {
+        EngineHost.SetTouches(new Touch { position = new Vector2(at.x, at.y), phase = phase });
+        Host.Frame();
     }
 
     /// <summary>Sets the client's user variables.</summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Sockets;
-using System.Text;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities;
@@ -102,6 +100,14 @@ public class RoomActionsTests
         var rig = GameObject.Find("GameCamRig_Horiz").transform;
         Host.Drag(new Vector3(960, 540), -5000, -5000);
         Assert.Equal((40f, 38f), (rig.position.x, rig.position.z));
+
+        // On a phone, a touch that begins on the interface, as in scrolling a list, leaves the camera where it is.
+        EngineHost.Platform = RuntimePlatform.Android;
+        Play.Swipe(new Vector3(200, 200), 300, 300, overInterface: true);
+        Assert.Equal((40f, 38f), (rig.position.x, rig.position.z));
+        Play.Swipe(new Vector3(200, 200), 300, 300);
+        Assert.True(rig.position.x < 40 && rig.position.z < 38);
+        EngineHost.Platform = RuntimePlatform.LinuxPlayer;
         Host.Drag(new Vector3(960, 540), 300, 0, 1);
         Assert.True(Apart(0, rig.eulerAngles.y) > 10);
     }
@@ -124,7 +130,7 @@ public class RoomActionsTests
         Assert.DoesNotContain("uiButton_RequestYes", Host.Show());
         Host.Click("uiButton_RequestOK");
         Assert.Contains(Message("annajones", "MSGR_FriendRequestInvite"), Host.Show());
-        WhileTheWebWaits(() =>
+        Play.WhileTheWebWaits(() =>
         {
             Host.Click("uiButton_RequestYes");
             Host.Wait(0.5f);
@@ -177,27 +183,6 @@ public class RoomActionsTests
         Play.Set(other, ("i", "2"), ("t", "home_30_30"), ("a", 0), ("r", 0.0), ("g", 2), ("m", 1));
         Play.Until(() => GameObject.Find("annajones") != null);
         return (location, other, heard);
-    }
-
-    /// <summary>
-    /// Runs the action while the web services stand-in, which answers one request at a time, is held on a request
-    /// whose body has not all come, so that the game's web calls wait; then sends the rest.
-    /// </summary>
-    static void WhileTheWebWaits(Action action)
-    {
-        using var tcp = new TcpClient("127.0.0.1", new Uri(EngineHost.WebUrl).Port);
-        var stream = tcp.GetStream();
-        stream.Write(Encoding.ASCII.GetBytes("POST /acon/uty_GetSIP.php HTTP/1.1\r\nHost: 127.0.0.1\r\nContent-Length: 4\r\n\r\nl="));
-        Host.Wait(0.2f);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            stream.Write(Encoding.ASCII.GetBytes("en"));
-            stream.ReadByte();
-        }
     }
 
     static void Send(SmartFox client, string message) =>

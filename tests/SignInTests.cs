@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 // The sign-in screen (SFSLogin): the panels on start, sign-in and registration.
@@ -79,6 +80,36 @@ public class SignInTests
     }
 
     [Fact]
+    public void ASignInWaitsForTheServerAddressAndAFailedConnectGivesTheButtonBack()
+    {
+        Play.Fresh();
+        Play.Account("tomsmith", "secret123");
+        string world = EngineHost.WebUrl;
+        var elsewhere = new WebServer.WebServices(0, "127.0.0.1", Play.ClosedPort(), Host.Zone); // its game server answers no connect
+        try
+        {
+            EngineHost.WebUrl = elsewhere.Url;
+            Host.Load("SceneLogin");
+            Play.Login("tomsmith", "secret123");
+            Play.Until(() => Host.Show().Contains("StatusField: Connection callback got: False"));
+            Assert.Contains("[uiButtonLogin]", Host.Show());
+        }
+        finally
+        {
+            elsewhere.Stop();
+            EngineHost.WebUrl = world;
+        }
+
+        Play.WhileTheWebWaits(() =>
+        {
+            Host.Load("SceneLogin"); // its request for the game server's address waits behind the held one
+            Play.Login("tomsmith", "secret123");
+            Host.Wait(0.5f);
+        });
+        Play.Until(() => Host.Scene == "SceneCity");
+    }
+
+    [Fact]
     public void RegisterMakesAnAccountThatSignsIn()
     {
         Play.Fresh();
@@ -89,6 +120,24 @@ public class SignInTests
         Host.Type("uiFieldRegPassword", "secret123");
         Next("uiFieldRegPasswordRepeat", 4, "secret123");
         Host.Type("uiFieldRegEmail", "anna@example.org");
+
+        // A network error on the last request goes back to the first step with a message; the panel can be left, or gone through again.
+        string world = EngineHost.WebUrl;
+        try
+        {
+            Play.WhileTheWebWaits(() =>
+            {
+                Host.Click("uiButtonRegNext"); // the e-mail check waits; the request after it finds no server
+                Host.Wait(0.2f);
+                EngineHost.WebUrl = "http://127.0.0.1:" + Play.ClosedPort();
+            });
+            Play.Until(() => Message().Contains(MyLocale.GetText("reg_error_creating_account").Replace('\n', ' ')));
+        }
+        finally { EngineHost.WebUrl = world; }
+        Host.Click("uiButtonMessageOK");
+        Assert.Contains("SubHeaderProgress: 1/4", Host.Show());
+        Assert.Contains("[uiButtonClosePanelRegister]", Host.Show());
+        foreach (int step in new[] { 2, 3, 4 }) Next(null, step);
         Host.Click("uiButtonRegNext");
         Play.Until(() => Host.Show().Contains("[uiButtonRegComplete]"));
 
@@ -159,7 +208,7 @@ public class SignInTests
     {
         Play.Fresh();
         Host.Click("uiButtonCreateAccount");
-        var login = UnityEngine.GameObject.Find("SFSLogin").GetComponent<SFSLogin>();
+        var login = GameObject.Find("SFSLogin").GetComponent<SFSLogin>();
         var check = typeof(SFSLogin).GetMethod("SanityCheckRegistration", BindingFlags.NonPublic | BindingFlags.Instance);
 
         foreach (var (codes, step, key, field) in new[]
