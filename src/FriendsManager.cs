@@ -752,12 +752,13 @@ public class FriendsManager : MonoBehaviour
             FriendListPanels.Add("f_" + tmpFriend.Value.myName, gui_newFPanel);
             
             // Offline is the default. Room text and the go-to handler are set only for online
-            // buddies that have set "l" (one still signing in has not).
+            // buddies that have set "l" (one still signing in has not); a buddy just requested
+            // above may not be listed yet.
             string roomLocation = string.Empty;
             string tmpText = "offline";
             bool isOnline = false;
             
-            if (smartFox.BuddyManager.GetBuddyByName(tmpFriend.Value.myName).IsOnline && smartFox.BuddyManager.GetBuddyByName(tmpFriend.Value.myName).GetVariable("l") != null)
+            if (smartFox.BuddyManager.GetBuddyByName(tmpFriend.Value.myName) != null && smartFox.BuddyManager.GetBuddyByName(tmpFriend.Value.myName).IsOnline && smartFox.BuddyManager.GetBuddyByName(tmpFriend.Value.myName).GetVariable("l") != null)
             {
                 // Buddy variable "l" holds the friend's room name. That name is shown and also
                 // passed on to GoToBuddyRoom.
@@ -897,7 +898,7 @@ public class FriendsManager : MonoBehaviour
             if (deletePan.Value.myID == tmpID)
             {
                 //SEND IMPROMPTU MESSAGE TO SOMEONE THAT YOU ARE REMOVING FROM FRIENDS
-                if (smartFox.BuddyManager.GetBuddyByName(deletePan.Value.myName).IsOnline)
+                if (smartFox.BuddyManager.GetBuddyByName(deletePan.Value.myName) != null && smartFox.BuddyManager.GetBuddyByName(deletePan.Value.myName).IsOnline)
                 {
                     smartFox.Send(new Sfs2X.Requests.PrivateMessageRequest("#f~r*r", smartFox.BuddyManager.GetBuddyByName(deletePan.Value.myName).Id));
                 }

@@ -864,6 +864,7 @@ public class MngrCity : MonoBehaviour
 	//-------------------------
 	{
 		// initial position of touch/click
+		v.ray = v.inGameCam.ScreenPointToRay(clickScrPosition);
 		if (Physics.Raycast(v.ray, out v.hit, 100, 1 << 8))
 		{
 			v.initTouchPosition.x = clickScrPosition.x;

@@ -241,13 +241,14 @@ public class MngrLocation : MonoBehaviour {
 				g.uiPanel_Request.SetActive(true);
 			}	
 			// A removal notice opens no panel, so the user sees nothing for it and the next queued
-			// message waits for another trigger.
+			// message is shown at once, after this entry is removed.
 			if (m.Value.theMessage == "#f~r*r") {
 				f.DeleteBuddyFromListSilent(m.Value.senderName);
 			}
 		
 			//remove
 			privMsgsList.Remove(m.Key);
+			if (m.Value.theMessage == "#f~r*r") DisplayPrivateMessage();
 			break;
 		}
 	}

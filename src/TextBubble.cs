@@ -73,7 +73,7 @@ public class TextBubble : MonoBehaviour {
 
 	void Update(){
 		gameObject.GetComponent<LineRenderer>().SetPosition(0, transform.position);
-		// The line runs from the bubble to a point 2.5 above the tracked transform.
-		gameObject.GetComponent<LineRenderer>().SetPosition(1, new Vector3(transformHead.position.x, transformHead.position.y + 2.5f, transformHead.position.z));
+		// The line runs from the bubble to a point 2.5 above the tracked transform, while it exists.
+		if (transformHead != null) gameObject.GetComponent<LineRenderer>().SetPosition(1, new Vector3(transformHead.position.x, transformHead.position.y + 2.5f, transformHead.position.z));
 	}
 }
