@@ -315,7 +315,7 @@ public class FriendsManager : MonoBehaviour
                     foreach (XmlNode node in xmlDoc.SelectNodes("r/d"))
                     {
 
-                        GameObject gui_newFvPanel = (GameObject)Instantiate(uiPrefab_MessagePanel);
+                        GameObject gui_newFvPanel = Instantiate(uiPrefab_MessagePanel);
                         gui_newFvPanel.transform.SetParent(guiPanelMessagesContainer.transform, false);
                         // Rows are keyed "m_" plus the message id, for example "m_42". A repeated
                         // id in one reply makes the dictionary Add below throw.
@@ -690,7 +690,7 @@ public class FriendsManager : MonoBehaviour
             string bname = b.Name;
             for (int i = 0; i < changedVars.Count; i++)
             {
-                string varName = (string)changedVars[i];
+                string varName = changedVars[i];
                 Debug.LogWarning("zmiana:"+varName+": "+smartFox.BuddyManager.GetBuddyByName(bname).GetVariable(varName).Value);
             }
 
@@ -743,7 +743,7 @@ public class FriendsManager : MonoBehaviour
             }
 
             //Create Panel
-            GameObject gui_newFPanel = (GameObject)Instantiate(uiPrefab_FriendPanel);
+            GameObject gui_newFPanel = Instantiate(uiPrefab_FriendPanel);
             gui_newFPanel.transform.SetParent(guiPanelFriendsContainer.transform, false);
             gui_newFPanel.name = "f_" + tmpFriend.Value.myName;
             tmpFriend.Value.myListButton = gui_newFPanel;

@@ -63,7 +63,7 @@ public class HomePoleClass : MonoBehaviour {
 		itemTypesList[fileNamesList[tmpType]] = true;
 		prFurni = Resources.Load("3DModels/FURNI/" +tmpType +"/pref_" + fileNamesList[tmpType] +"_"+ tmpModel, typeof(GameObject)) as GameObject;
         
-		tmpGO = (GameObject)Instantiate(prFurni, zeroPosition, Quaternion.identity);
+		tmpGO = Instantiate(prFurni, zeroPosition, Quaternion.identity);
 
 		tmpGO.transform.parent = transform;
 		tmpGO.transform.localEulerAngles = new Vector3(0, tmpRotation * 90, 0);

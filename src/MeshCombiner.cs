@@ -12,37 +12,37 @@ public class MeshCombiner : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;	
 
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;	
 		
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;
 		
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;	
 		
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;	
 		
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;
 
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;	
 		
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;	
 		
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;	
 		
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;	
 		
-		tmpGO = (GameObject)Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
+		tmpGO = Instantiate(myPrefab, new Vector3(Random.Range(-5f, 5f), Random.Range(-5f, 5f), Random.Range(-5f, 5f)), Quaternion.identity);
 		tmpGO.transform.parent = transform;
 
 		MeCombine();

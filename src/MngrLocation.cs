@@ -360,7 +360,7 @@ public class MngrLocation : MonoBehaviour {
 	/// The ID must not be in playersList yet; Dictionary.Add throws on a duplicate.
 	/// </summary>
 	private void SpawnNewAvatar(int tmpID, string tmpName, string tBazaID, int tGender, string tmpPosition, float tmpRotation, int tMood) { //this is for ALL including ME
-		GameObject tmpAvatar = Instantiate (prefabAvatar, PolaMngr.polaList[tmpPosition].transform.position, Quaternion.identity) as GameObject;
+		GameObject tmpAvatar = Instantiate (prefabAvatar, PolaMngr.polaList[tmpPosition].transform.position, Quaternion.identity);
 		SFSUser user = (SFSUser) smartFox.UserManager.GetUserById(tmpID);
 		if (tmpID == smartFox.MySelf.Id) {
 			myAvatar = tmpAvatar;

@@ -28,11 +28,11 @@ public class Msgr_FriendListPanel : MonoBehaviour {
     {
         if (isOnline)
         {
-            ui_Location_Sprite.sprite = Resources.Load<Sprite>("GUI/UI_Sprites/gui_dot_green") as Sprite;
+            ui_Location_Sprite.sprite = Resources.Load<Sprite>("GUI/UI_Sprites/gui_dot_green");
         }
         else
         {
-            ui_Location_Sprite.sprite = Resources.Load <Sprite>("GUI/UI_Sprites/gui_dot_red") as Sprite;
+            ui_Location_Sprite.sprite = Resources.Load <Sprite>("GUI/UI_Sprites/gui_dot_red");
         }
 
         friendLocation.text = tmpLocation;

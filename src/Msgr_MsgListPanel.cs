@@ -31,11 +31,11 @@ public class Msgr_MsgListPanel : MonoBehaviour {
         //select our message picture based on it being read or not
         if (tmpRead == 0)
         {
-            ui_wasRead_Sprite.sprite = Resources.Load<Sprite>("GUI/UI_Sprites/gui_BTN_Msgr_Msg_read") as Sprite;
+            ui_wasRead_Sprite.sprite = Resources.Load<Sprite>("GUI/UI_Sprites/gui_BTN_Msgr_Msg_read");
         }
         else
         {
-            ui_wasRead_Sprite.sprite = Resources.Load<Sprite>("GUI/UI_Sprites/gui_BTN_Msgr_Msg_new") as Sprite;
+            ui_wasRead_Sprite.sprite = Resources.Load<Sprite>("GUI/UI_Sprites/gui_BTN_Msgr_Msg_new");
         }
 
         //are we viewing this in inbox or sentbox?
@@ -70,11 +70,11 @@ public class Msgr_MsgListPanel : MonoBehaviour {
     {
         if (tmpRead == 0)
         {
-            ui_wasRead_Sprite.sprite = Resources.Load<Sprite>("GUI/UI_Sprites/gui_BTN_Msgr_Msg_read") as Sprite;
+            ui_wasRead_Sprite.sprite = Resources.Load<Sprite>("GUI/UI_Sprites/gui_BTN_Msgr_Msg_read");
         }
         else
         {
-            ui_wasRead_Sprite.sprite = Resources.Load<Sprite>("GUI/UI_Sprites/gui_BTN_Msgr_Msg_new") as Sprite;
+            ui_wasRead_Sprite.sprite = Resources.Load<Sprite>("GUI/UI_Sprites/gui_BTN_Msgr_Msg_new");
         }
     }
 

@@ -117,7 +117,7 @@ public class ShopPanelClass : MonoBehaviour
         myModelRIG.transform.localEulerAngles = new Vector3(0f,192f,0f);
 
         //Grab used body enums from description.
-        apg.GrabAvatarParts((int)MyGeneralVarsContainer.myGender);
+        apg.GrabAvatarParts(MyGeneralVarsContainer.myGender);
     
         //Reinstate SKin tone base to avatar
         ChangeSkinColor(MyAvatarDescriptions.GetSkinFromDescription(MyAvatarDescriptions.myAvtrDescrCurrent), false);

@@ -18,7 +18,7 @@ public class TextBubbleManager : MonoBehaviour {
 	
 	public void DisplayBubble(string senderName, string tMessage, GameObject tAvatarGO)
 	{
-		GameObject msgBubble = (GameObject)Instantiate(prefabTextBubble);
+		GameObject msgBubble = Instantiate(prefabTextBubble);
 		
 		msgBubble.GetComponent<TextBubble>().initMe(senderName +" : "+ tMessage, tAvatarGO, groupTextBubbles);
 		// The timer starts only when no bubble is on screen, so only one repeating invoke is
