@@ -82,7 +82,6 @@ public	class AvatarInPanelDragRotate : MonoBehaviour {
 		// Only colliders on layer 12 count as the drag area; 1 << 12 selects that layer, within
 		// 100 units.
 		if(Physics.Raycast(ray, out hit, 100.0f, 1 << 12)) {
-			string	hitName = hit.transform.name;
 			initTouchPosition = clickScrPosition.x;
 			isDragAreaHit = true;
 		}
