@@ -648,11 +648,11 @@ public class AvatarMain : MonoBehaviour
             {
                 // The integer Range excludes its maximum, so this gives 0, 1 or 2 with equal
                 // chance.
-                int tmpAnimTalkSitCount = Random.Range(0, 3);
-                if (tmpAnimTalkSitCount == 0) {
+                int tmpAnimTalkSitNr = Random.Range(0, 3);
+                if (tmpAnimTalkSitNr == 0) {
                     StartCoroutine(AnimStart_TalkSit("anim_005"));                    
                 }
-                else if (tmpAnimTalkSitCount == 1) {
+                else if (tmpAnimTalkSitNr == 1) {
                     StartCoroutine(AnimStart_TalkSit("anim_006"));
                 }
                 else {

@@ -425,25 +425,25 @@ public class CameraGame : MonoBehaviour {
 
  void ZoomGameCamPC(float tmpAxis)
  {	
-  float tmpZoomAxingValue = tmpAxis * 1000f * Time.deltaTime;
-  inGameCamZoomCurrent = GameCamRig.transform.localPosition.z + tmpZoomAxingValue;
+  float tmpZoomStep = tmpAxis * 1000f * Time.deltaTime;
+  inGameCamZoomCurrent = GameCamRig.transform.localPosition.z + tmpZoomStep;
 
   // A step that would cross a limit is dropped whole rather than clamped, so zoom stops short of
   // the limit.
   if(inGameCamZoomCurrent > inGameCamZoomMin && inGameCamZoomCurrent < inGameCamZoomMax)
   {
-   GameCamRig.Translate(new Vector3 (0f, 0f, tmpZoomAxingValue), Space.Self);
+   GameCamRig.Translate(new Vector3 (0f, 0f, tmpZoomStep), Space.Self);
   }
  }
 
  void ZoomGameCam()
  {
-  float tmpZoomAxingValue = (screenTouchCurr.y - screenTouchBegin.y) * 5 * resolutionScaleFix * Time.deltaTime;
-  inGameCamZoomCurrent = GameCamRig.transform.localPosition.z + tmpZoomAxingValue;
+  float tmpZoomStep = (screenTouchCurr.y - screenTouchBegin.y) * 5 * resolutionScaleFix * Time.deltaTime;
+  inGameCamZoomCurrent = GameCamRig.transform.localPosition.z + tmpZoomStep;
 
   if(inGameCamZoomCurrent > inGameCamZoomMin && inGameCamZoomCurrent < inGameCamZoomMax)
   {
-   GameCamRig.Translate(new Vector3 (0f, 0f, tmpZoomAxingValue), Space.Self);
+   GameCamRig.Translate(new Vector3 (0f, 0f, tmpZoomStep), Space.Self);
   }
  }
 
@@ -458,7 +458,7 @@ public class CameraGame : MonoBehaviour {
   float tmpZoomModifierForDrag = (Mathf.Abs(inGameCamZoomCurrent)) * 0.08f;
   GameCamRig_Horiz.Translate(new Vector3 (-(screenTouchCurr.x - screenTouchBegin.x) * dragScaleFix * resolutionScaleFix * tmpZoomModifierForDrag, 0f, -(screenTouchCurr.y - screenTouchBegin.y) * dragScaleFix * resolutionScaleFix * tmpZoomModifierForDrag), Space.Self);
 
-  // Keeps the rig inside the room, inPosRim units from each edge: x in 4..40 and z in 4..38.
+  // Keeps the rig inside the room, inGameCamPosRim units from each edge: x in 4..40 and z in 4..38.
   if(GameCamRig_Horiz.position.x < inGameCamPosRim)
   {
    GameCamRig_Horiz.position = new Vector3(inGameCamPosRim, GameCamRig_Horiz.position.y, GameCamRig_Horiz.position.z);

@@ -315,13 +315,13 @@ public class FriendsManager : MonoBehaviour
                     foreach (XmlNode node in xmlDoc.SelectNodes("r/d"))
                     {
 
-                        GameObject gui_newFvPanel = Instantiate(uiPrefab_MessagePanel);
-                        gui_newFvPanel.transform.SetParent(guiPanelMessagesContainer.transform, false);
+                        GameObject gui_newMsgPanel = Instantiate(uiPrefab_MessagePanel);
+                        gui_newMsgPanel.transform.SetParent(guiPanelMessagesContainer.transform, false);
                         // Rows are keyed "m_" plus the message id, for example "m_42". A repeated
                         // id in one reply makes the dictionary Add below throw.
-                        gui_newFvPanel.name = "m_" + int.Parse(node.Attributes.GetNamedItem("m").Value).ToString(); ;
+                        gui_newMsgPanel.name = "m_" + int.Parse(node.Attributes.GetNamedItem("m").Value).ToString(); ;
 
-                        gui_newFvPanel.GetComponent<Msgr_MsgListPanel>().initMe(
+                        gui_newMsgPanel.GetComponent<Msgr_MsgListPanel>().initMe(
                             int.Parse(node.Attributes.GetNamedItem("m").Value),
                             int.Parse(node.Attributes.GetNamedItem("s").Value),
                             node.Attributes.GetNamedItem("n").Value,
@@ -331,17 +331,17 @@ public class FriendsManager : MonoBehaviour
                             tmpMode
                             );
 
-                        gui_newFvPanel.GetComponent<Msgr_MsgListPanel>().ui_Btn_DeleteMessage.onClick.RemoveAllListeners();
+                        gui_newMsgPanel.GetComponent<Msgr_MsgListPanel>().ui_Btn_DeleteMessage.onClick.RemoveAllListeners();
                         // The click handlers read the attributes again from the captured node at
                         // click time, not at load time.
-                        gui_newFvPanel.GetComponent<Msgr_MsgListPanel>().ui_Btn_DeleteMessage.onClick.AddListener(delegate {
+                        gui_newMsgPanel.GetComponent<Msgr_MsgListPanel>().ui_Btn_DeleteMessage.onClick.AddListener(delegate {
                             MSG_Delete(
                             int.Parse(node.Attributes.GetNamedItem("m").Value)
                             );
                         });
 
-                        gui_newFvPanel.GetComponent<Msgr_MsgListPanel>().ui_Btn_OpenMessage.onClick.RemoveAllListeners();
-                        gui_newFvPanel.GetComponent<Msgr_MsgListPanel>().ui_Btn_OpenMessage.onClick.AddListener(delegate {
+                        gui_newMsgPanel.GetComponent<Msgr_MsgListPanel>().ui_Btn_OpenMessage.onClick.RemoveAllListeners();
+                        gui_newMsgPanel.GetComponent<Msgr_MsgListPanel>().ui_Btn_OpenMessage.onClick.AddListener(delegate {
                             MSG_Open(
                             int.Parse(node.Attributes.GetNamedItem("m").Value),
                             int.Parse(node.Attributes.GetNamedItem("s").Value),
@@ -353,7 +353,7 @@ public class FriendsManager : MonoBehaviour
 
                         if (tmpMode == 1)
                         {
-                            InboxListPanels.Add(gui_newFvPanel.name, gui_newFvPanel);
+                            InboxListPanels.Add(gui_newMsgPanel.name, gui_newMsgPanel);
 
                             // "r" equal to 1 marks an unread message. One unread inbox row is
                             // enough to show the icon, and none hides it.
@@ -365,7 +365,7 @@ public class FriendsManager : MonoBehaviour
                         }
                         else
                         {
-                            SentListPanels.Add(gui_newFvPanel.name, gui_newFvPanel);
+                            SentListPanels.Add(gui_newMsgPanel.name, gui_newMsgPanel);
                         }
                     }
 
@@ -713,19 +713,19 @@ public class FriendsManager : MonoBehaviour
 
         foreach (Sfs2X.Entities.Buddy myBuddy in smartFox.BuddyManager.BuddyList)
         {
-            bool area = false;
+            bool isOnFriendList = false;
             string tmpName = myBuddy.Name;
 
-            foreach (KeyValuePair<int, MsgrFriendObject> deletePan in MyGeneralVarsContainer.FriendList)
+            foreach (KeyValuePair<int, MsgrFriendObject> tmpFriend in MyGeneralVarsContainer.FriendList)
             {
-                if (deletePan.Value.myName == tmpName)
+                if (tmpFriend.Value.myName == tmpName)
                 {
-                    area = true;
+                    isOnFriendList = true;
                     
                 }
             }
             
-            if (!area)
+            if (!isOnFriendList)
             {
                 smartFox.Send(new RemoveBuddyRequest(tmpName));
             }

@@ -700,47 +700,47 @@ public class MngrCity : MonoBehaviour
 	//-------------------------
 	// Room Selector Panel - manager it
 	//-------------------------
-	void RoomSelectorManager(string tmpRoomName)
+	void RoomSelectorManager(string tmpColliderName)
 	{
-		// tmpRoomName must be a key of cityRooms, otherwise the indexer throws
+		// tmpColliderName must be a key of cityRooms, otherwise the indexer throws
 		// KeyNotFoundException.
-		g.guiPanelRoomName.text = cityRooms[tmpRoomName].displayName;
+		g.guiPanelRoomName.text = cityRooms[tmpColliderName].displayName;
 
 		// Listeners are cleared first so that handlers from an earlier venue do not stack. Each
-		// lambda captures tmpRoomName and builds the room name, for example "Pub" + "1" gives
+		// lambda captures tmpColliderName and builds the room name, for example "Pub" + "1" gives
 		// "Pub1".
 		g.guiButtonRoom1.onClick.RemoveAllListeners();
 		g.guiButtonRoom1.onClick.AddListener( () => {
 
-			LoadRoomScene(cityRooms[tmpRoomName].roomName+"1");
+			LoadRoomScene(cityRooms[tmpColliderName].roomName+"1");
 			
 		});
 
 		g.guiButtonRoom2.onClick.RemoveAllListeners();
 		g.guiButtonRoom2.onClick.AddListener( () => {
 
-			LoadRoomScene(cityRooms[tmpRoomName].roomName+"2");
+			LoadRoomScene(cityRooms[tmpColliderName].roomName+"2");
 			
 		});
 
 		g.guiButtonRoom3.onClick.RemoveAllListeners();
 		g.guiButtonRoom3.onClick.AddListener( () => {
 
-			LoadRoomScene(cityRooms[tmpRoomName].roomName+"3");
+			LoadRoomScene(cityRooms[tmpColliderName].roomName+"3");
 			
 		});
 
 		g.guiButtonRoom4.onClick.RemoveAllListeners();
 		g.guiButtonRoom4.onClick.AddListener( () => {
 
-			LoadRoomScene(cityRooms[tmpRoomName].roomName+"4");
+			LoadRoomScene(cityRooms[tmpColliderName].roomName+"4");
 			
 		});
 
 		g.guiButtonRoom5.onClick.RemoveAllListeners();
 		g.guiButtonRoom5.onClick.AddListener( () => {
 
-			LoadRoomScene(cityRooms[tmpRoomName].roomName+"5");
+			LoadRoomScene(cityRooms[tmpColliderName].roomName+"5");
 			
 		});
 	
@@ -748,14 +748,14 @@ public class MngrCity : MonoBehaviour
 		
 		// These counts come from the cache filled by the periodic refresh, so they can be up to 5
 		// seconds old. The keys exist because Awake seeds all five rooms of every venue.
-		g.guiPanelRoom1_uCountText.text = cityRoomsUsrCount[cityRooms[tmpRoomName].roomName+"1"].ToString()+"/30";
-		g.guiPanelRoom2_uCountText.text = cityRoomsUsrCount[cityRooms[tmpRoomName].roomName+"2"].ToString()+"/30";
-		g.guiPanelRoom3_uCountText.text = cityRoomsUsrCount[cityRooms[tmpRoomName].roomName+"3"].ToString()+"/30";
-		g.guiPanelRoom4_uCountText.text = cityRoomsUsrCount[cityRooms[tmpRoomName].roomName+"4"].ToString()+"/30";
-		g.guiPanelRoom5_uCountText.text = cityRoomsUsrCount[cityRooms[tmpRoomName].roomName+"5"].ToString()+"/30";
+		g.guiPanelRoom1_uCountText.text = cityRoomsUsrCount[cityRooms[tmpColliderName].roomName+"1"].ToString()+"/30";
+		g.guiPanelRoom2_uCountText.text = cityRoomsUsrCount[cityRooms[tmpColliderName].roomName+"2"].ToString()+"/30";
+		g.guiPanelRoom3_uCountText.text = cityRoomsUsrCount[cityRooms[tmpColliderName].roomName+"3"].ToString()+"/30";
+		g.guiPanelRoom4_uCountText.text = cityRoomsUsrCount[cityRooms[tmpColliderName].roomName+"4"].ToString()+"/30";
+		g.guiPanelRoom5_uCountText.text = cityRoomsUsrCount[cityRooms[tmpColliderName].roomName+"5"].ToString()+"/30";
 		
 		// Once this is set, ReadRoomListAndCountUsers keeps the five labels of this venue current.
-		RoomSelectorOpened = cityRooms[tmpRoomName].roomName;
+		RoomSelectorOpened = cityRooms[tmpColliderName].roomName;
 		// This stops map taps from opening another selector while this one is shown.
 		// CloseRoomSelectorPanel clears it again.
 		g.blockMapColliders = true;
@@ -922,12 +922,12 @@ public class MngrCity : MonoBehaviour
 	
 	// event: mouse scrool, zoom camera in or out
 	//-------------------------
-	void EventMouseScroll(float tmpState)
+	void EventMouseScroll(float tmpScrollDelta)
 	//-------------------------
 	{
 		// Scrolling up zooms in by 0.3 down to a size of 3.6. Scrolling down zooms out by 0.3 up
 		// to 5.54. For example, 3.8 becomes 3.5 and is clamped to 3.6.
-		if (tmpState > 0) {
+		if (tmpScrollDelta > 0) {
 			if (v.inGameCam.orthographicSize > 3.6f)
 			{
 				v.inGameCam.orthographicSize = v.inGameCam.orthographicSize - 0.3f;
@@ -954,13 +954,13 @@ public class MngrCity : MonoBehaviour
 	//-------------------------
 	// Move Camera
 	//-------------------------
-	void MoveCamera(Vector2 clickScrPosition)
+	void MoveCamera(Vector2 dragDelta)
 	{
 		v.camMoverOffset = new Vector3(0.0f,0.0f,0.0f);
 
 		// The offset is subtracted so the map follows the pointer. It is scaled by deltaTime and
 		// camMoverDragSpeed.
-		v.camMoverOffset = v.camMoverOffset - new Vector3(clickScrPosition.x*v.camMoverDragSpeed*Time.deltaTime,clickScrPosition.y*v.camMoverDragSpeed*Time.deltaTime,0.0f);
+		v.camMoverOffset = v.camMoverOffset - new Vector3(dragDelta.x*v.camMoverDragSpeed*Time.deltaTime,dragDelta.y*v.camMoverDragSpeed*Time.deltaTime,0.0f);
 		
 		v.inGameCam.transform.position = v.inGameCam.transform.position + v.camMoverOffset;
 		

@@ -123,12 +123,12 @@ public class ShopPanelClass : MonoBehaviour
         ChangeSkinColor(MyAvatarDescriptions.GetSkinFromDescription(MyAvatarDescriptions.myAvtrDescrCurrent), false);
         
         //Same for clothing
-        foreach(ClothesItem tmpItem2 in MyAvatarDescriptions.GetDescriptionNr(MyAvatarDescriptions.myAvtrDescrCurrent).Values)
+        foreach(ClothesItem tmpItem in MyAvatarDescriptions.GetDescriptionNr(MyAvatarDescriptions.myAvtrDescrCurrent).Values)
         {
             // Each piece of the stored avatar description is replayed through the normal click
             // path so the 3D model matches it. A null button and zero prices mean no shop button
             // takes part and no purchase can start.
-            this.ClothItemClicked(tmpItem2.categoryMain, tmpItem2.categorySub, tmpItem2.itemID, tmpItem2.itemColorID, tmpItem2.itemStyle, 0, 0, null);
+            this.ClothItemClicked(tmpItem.categoryMain, tmpItem.categorySub, tmpItem.itemID, tmpItem.itemColorID, tmpItem.itemStyle, 0, 0, null);
         }
         // The menu state is reset after the loop, because replaying items does not depend on it.
         currentMenuLevel = 0;
@@ -916,60 +916,60 @@ public class ShopPanelClass : MonoBehaviour
 
     //MODIFY ICON PATHS DEPENDING ON SUB-CATEGORY
     private string GetThumbnailImagePath(int itemID, int itemColorID) {
-        string name = string.Empty;
+        string tmpImgPath = string.Empty;
         if(currentMenuLevel == 1 && currentMenuSubLevel == 1)
         {//Faces
-            name = "3DModels/AVATARS/" + this.gdC + "/FACE/head_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/FACE/head_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 1 && currentMenuSubLevel == 2)
         {//Eyes - only have one style of eyes currently.
-            name = "3DModels/AVATARS/Textures/eye_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/Textures/eye_ico_" + itemColorID;
         }
         if (currentMenuLevel == 2 && currentMenuSubLevel == 1)
         {//Short Hair
-            name = "3DModels/AVATARS/" + this.gdC + "/HAIR/shortHair_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/HAIR/shortHair_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 2 && currentMenuSubLevel == 2)
         {//Long Hair
-            name = "3DModels/AVATARS/" + this.gdC + "/HAIR/longHair_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/HAIR/longHair_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 2 && currentMenuSubLevel == 3)
         {//Headwear
-            name = "3DModels/AVATARS/" + this.gdC + "/HAIR/headWear_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/HAIR/headWear_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 3 && currentMenuSubLevel == 1)
         {//T-Shirts
-            name = "3DModels/AVATARS/" + this.gdC + "/TORSO/Tshirts/tshirt_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/TORSO/Tshirts/tshirt_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 3 && currentMenuSubLevel == 2)
         {//Shirts
-            name = "3DModels/AVATARS/" + this.gdC + "/TORSO/Shirts/shirt_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/TORSO/Shirts/shirt_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 3 && currentMenuSubLevel == 3)
         {//Pullovers
-            name = "3DModels/AVATARS/" + this.gdC + "/TORSO/Pullovers/pullover_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/TORSO/Pullovers/pullover_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 3 && currentMenuSubLevel == 4)
         {//Sweatshirts
-            name = "3DModels/AVATARS/" + this.gdC + "/TORSO/Sweatshirts/sweatshirt_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/TORSO/Sweatshirts/sweatshirt_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 3 && currentMenuSubLevel == 5)
         {//Jackets
-            name = "3DModels/AVATARS/" + this.gdC + "/TORSO/Jackets/jacket_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/TORSO/Jackets/jacket_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 4 && currentMenuSubLevel == 1)
         {//Short pants
-            name = "3DModels/AVATARS/" + this.gdC + "/LEGS/legsShort_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/LEGS/legsShort_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 4 && currentMenuSubLevel == 2)
         {//Long pants
-            name = "3DModels/AVATARS/" + this.gdC + "/LEGS/legsLong_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/LEGS/legsLong_" + itemID + "_ico_" + itemColorID;
         }
         if (currentMenuLevel == 5)
         {//Shoes
-            name = "3DModels/AVATARS/" + this.gdC + "/SHOES/shoe_" + itemID + "_ico_" + itemColorID;
+            tmpImgPath = "3DModels/AVATARS/" + this.gdC + "/SHOES/shoe_" + itemID + "_ico_" + itemColorID;
         }
-        return name;
+        return tmpImgPath;
     }
 
     private void ClothItemClickedColorSelect (int tmpCategoryMain, int tmpCategorySub, int tmpItemID, int tmpItemStyle)
